@@ -1,0 +1,9 @@
+namespace Dravaza.WOTAssistant.Application.Messages
+{
+    /// <summary>
+    /// Represents authentication failure message
+    /// </summary>
+    public class AuthenticationFailedMessage : ApplicationServiceFailureMessage
+    {
+    }
+}

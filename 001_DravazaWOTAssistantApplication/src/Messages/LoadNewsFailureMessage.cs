@@ -1,0 +1,9 @@
+namespace Dravaza.WOTAssistant.Application.Messages
+{
+    /// <summary>
+    /// Represents news loading failure.
+    /// </summary>
+    public class LoadNewsFailureMessage : ApplicationServiceFailureMessage
+    {
+    }
+}

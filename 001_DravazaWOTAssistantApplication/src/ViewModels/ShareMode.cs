@@ -1,0 +1,8 @@
+namespace Dravaza.WOTAssistant.Application.ViewModels
+{
+    public enum ShareMode
+    {
+        Article,
+        GaleryImage
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Dravaza.WOTAssistant.Application.Views.Profile
+{
+	public partial class RatingsStatisticsView : UserControl
+	{
+		/// <summary>
+		/// Only loads the section's XAML.
+		/// </summary>
+		public RatingsStatisticsView()
+		{
+			InitializeComponent();
+		}
+	}
+}

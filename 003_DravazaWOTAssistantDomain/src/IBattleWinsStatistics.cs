@@ -1,0 +1,12 @@
+namespace Dravaza.WOTAssistant.Domain
+{
+    /// <summary>
+    /// Battle and win counts.
+    /// </summary>
+    public interface IBattleWinsStatistics
+    {
+        long BattlesCount { get; set; }
+
+        long WinsCount { get; set; }
+    }
+}

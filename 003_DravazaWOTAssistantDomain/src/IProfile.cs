@@ -1,0 +1,9 @@
+namespace Dravaza.WOTAssistant.Domain
+{
+    /// <summary>
+    /// Marker interface with no members.
+    /// </summary>
+    public interface IProfile
+    {
+    }
+}
