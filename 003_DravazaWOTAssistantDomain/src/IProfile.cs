@@ -1,9 +1,9 @@
 namespace Dravaza.WOTAssistant.Domain
 {
     /// <summary>
-    /// Marker interface with no members.
+    /// The general, rating and vehicle statistics of one profile.
     /// </summary>
-    public interface IProfile
+    public interface IProfile : IGeneralStatistics, IRatingStatistics, IVehiclesStatistics
     {
     }
 }

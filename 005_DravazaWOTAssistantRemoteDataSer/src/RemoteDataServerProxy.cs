@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using Dravaza.WOTAssistant.Core.Diagnostics;
 using Dravaza.WOTAssistant.Domain;
 using Dravaza.WOTAssistant.Domain.Authentication;
 using Dravaza.WOTAssistant.Domain.Rss;

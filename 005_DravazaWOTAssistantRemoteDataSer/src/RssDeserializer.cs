@@ -56,18 +56,18 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                         }
                         else if (xmlReader.Name == "title" && itemNodeOpened != false)
                         {
-                            // ReadElementContentAsString moves the reader past the end tag, so the
-                            // next Read starts after this element.
-                            newsItem.Title = xmlReader.ReadElementContentAsString();
+                            // ReadString stops on the end tag, so the next Read starts right after
+                            // this element and no sibling is skipped.
+                            newsItem.Title = xmlReader.ReadString();
                         }
                         else if (xmlReader.Name == "link" && itemNodeOpened != false)
                         {
-                            newsItem.Link = xmlReader.ReadElementContentAsString();
+                            newsItem.Link = xmlReader.ReadString();
                         }
 
                         else if (xmlReader.Name == "description" && itemNodeOpened != false)
                         {
-                            newsItem.Description = xmlReader.ReadElementContentAsString();
+                            newsItem.Description = xmlReader.ReadString();
                             if (!string.IsNullOrEmpty(newsItem.Description))
                             {
                                 newsItem.Description = ParseDescription(newsItem.Description);
@@ -76,14 +76,14 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 
                         else if (xmlReader.Name == "pubDate" && itemNodeOpened != false)
                         {
-                            string pubDate = xmlReader.ReadElementContentAsString();
+                            string pubDate = xmlReader.ReadString();
                             newsItem.PublicationDate = ParseDateTime(pubDate);
                         }
                         else if (xmlReader.Name == "guid")
                         {
                             if (itemNodeOpened)
                             {
-                                string guid = xmlReader.ReadElementContentAsString();
+                                string guid = xmlReader.ReadString();
                                 // The guid text goes through the same date parsing as pubDate;
                                 // text that does not parse becomes the current time.
                                 newsItem.Guid = ParseDateTime(guid);

@@ -339,7 +339,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 			// Solves the issue with wot-a image retriever
 			result = Wota01Regex.Replace(result,
 				m => String.Format("<bold{2}>{0}</bold><img src=\"http://static.example/static/3.0.9.2/common/css/block/form-elements/img/currency-{1}.png\" />",
-					m.Groups[5].Value, m.Groups[2].Value, m.Groups[2].Value.Equals("gold", StringComparison.OrdinalIgnoreCase) ? " style=\"color:#FFC364;\"" : string.Empty));
+					m.Groups[5].Value, m.Groups[1].Value, m.Groups[2].Value.Equals("gold", StringComparison.OrdinalIgnoreCase) ? " style=\"color:#FFC364;\"" : string.Empty));
 
 			// Processing html within anchors
 			result = ImageInLinkRegex.Replace(result, m =>
@@ -937,7 +937,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 		private static readonly Regex TableInnerContentCleanupRegex0 = new Regex(@"\s*<((p)|(div))+[^>]*>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 		private static readonly Regex TableInnerContentCleanupRegex1 = new Regex(@"</((p)|(div))+>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 		private static readonly Regex TableInnerContentCleanupRegex2 = new Regex(@"<[/]?tbody([^>]*)?>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
-		private static readonly Regex TableRowStartEndRegex = new Regex(@"(<tr([^>])?>)|(</tr>)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex TableRowStartEndRegex = new Regex(@"(<tr([^>]*)?>)|(</tr>)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 		// wota
 

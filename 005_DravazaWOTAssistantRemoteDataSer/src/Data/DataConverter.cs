@@ -13,7 +13,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity.Data
 		/// Compares the server's error text against the known phrases, ignoring case. A null or
 		/// empty message maps to NoError. Any other text that matches no phrase maps to Unexpected.
 		/// </summary>
-		public static ErrorType ToErrorType(string message)
+		public static ErrorType ToErrorType(this string message)
 		{
 			if (AreEqualIgnoreCase(message, "unknown error"))
 			{

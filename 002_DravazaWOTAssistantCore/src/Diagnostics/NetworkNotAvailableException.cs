@@ -1,0 +1,8 @@
+using System;
+
+namespace Dravaza.WOTAssistant.Core.Diagnostics
+{
+    public class NetworkNotAvailableException : Exception
+    {
+    }
+}
