@@ -17,9 +17,18 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 				}
 			}
 
+			/// <summary>
+			/// When the WOTASSISTANT_DATA_SERVER_URL variable is set, it replaces the data server root
+			/// and every cluster's game root.
+			/// </summary>
+			public static string LocalServerUrl
+			{
+				get { return Environment.GetEnvironmentVariable("WOTASSISTANT_DATA_SERVER_URL"); }
+			}
+
 			public static string DataServerUrl
 			{
-				get { return "http://203.0.113.5"; }
+				get { return LocalServerUrl ?? "http://203.0.113.5"; }
 			}
 
 			public static string Company
@@ -126,7 +135,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 				var apiConfiguration = new DataServerApiConfiguration
 				{
 					RootUri = new Uri(DataServerConfigurationConstants.DataServerUrl),
-					WotRootUri = new Uri(ServerUrlsMap[type]),
+					WotRootUri = new Uri(DataServerConfigurationConstants.LocalServerUrl ?? ServerUrlsMap[type]),
 					SessionRelativeUri =
 						new Uri(DataServerConfigurationConstants.DataServerApiConstants.SessionRelativeUrl,
 								UriKind.Relative),

@@ -24,6 +24,12 @@ namespace Tequila.Phone.Infrastructure.Logging
         ILogger Get(global::System.Type type);
     }
 
+    /// <summary>An object that takes a logger (the bootstrapper gives one to each it resolves).</summary>
+    public interface ILoggerHost
+    {
+        ILogger Logger { get; set; }
+    }
+
     public class DefaultLoggerFactory : ILoggerFactory
     {
         public ILogger Get(global::System.Type type)
