@@ -13,7 +13,7 @@ namespace Dravaza.WOTAssistant.Application.EventHandlers
         /// May be called from any thread; the box is marshalled onto the UI thread. The type
         /// argument does not affect the box, which always shows a single OK button.
         /// </summary>
-        protected void ShowMessageBox(string caption, string text, NotificationType type = NotificationType.Information)
+        protected void ShowMessageBox(string caption, string text, NotificationType type = NotificationType.Info)
         {
             Execute.OnUIThread(() =>
                                    {

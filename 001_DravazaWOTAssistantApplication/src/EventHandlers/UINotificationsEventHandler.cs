@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework.GamerServices;
 using Tequila.Phone.Sharing;
 using Dravaza.WOTAssistant.Application.Messages;
 using Dravaza.WOTAssistant.Application.Services;
+using Dravaza.WOTAssistant.Core.Diagnostics;
 using Dravaza.WOTAssistant.Core.Messaging;
 using Dravaza.WOTAssistant.Localization;
 using Dravaza.WOTAssistant.RemoteDataServer.Interactivity;
@@ -139,7 +140,7 @@ namespace Dravaza.WOTAssistant.Application.EventHandlers
                     throw new ArgumentOutOfRangeException();
             }
 
-            ShowMessageBox(String.Empty, notificationText, NotificationType.Information);
+            ShowMessageBox(String.Empty, notificationText, NotificationType.Info);
         }
 
         public void Handle(SocialNetworkPostFailureMessage message)

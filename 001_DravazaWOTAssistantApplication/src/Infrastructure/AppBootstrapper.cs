@@ -23,6 +23,7 @@ using Dravaza.WOTAssistant.OMAS.Authorization;
 using Dravaza.WOTAssistant.Core.DataAccess;
 using Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage;
 using Dravaza.WOTAssistant.Core.DataAccess.Service;
+using Dravaza.WOTAssistant.Core.Diagnostics;
 using Dravaza.WOTAssistant.Core.Security;
 using Dravaza.WOTAssistant.Domain;
 using Dravaza.WOTAssistant.RemoteDataServer.Interactivity;
@@ -117,8 +118,8 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
             container.Singleton<IUserSearchHistoryFacade, UserSearchHistoryFacade>();
             container.Singleton<IUsersSearchService, UsersSearchService>();
             container.Singleton<INewsService, NewsService>();
-            container.Singleton<ISettingsService, IsolatedStorageApplicationSettingsService>();
-            container.Singleton<IFileStorageManager, IsolatedStorageFileStorageManager>();
+            container.Singleton<ISettingsService, EncryptedRepository>();
+            container.Singleton<IFileStorageManager, FileRepository>();
             container.Singleton<IShareServiceFactory, ShareServiceFactory>();
             container.Singleton<LoginPageViewModel>();
             container.Singleton<AboutPageViewModel>();

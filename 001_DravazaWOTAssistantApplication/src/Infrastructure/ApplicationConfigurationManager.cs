@@ -37,33 +37,33 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
         private static readonly Dictionary<DataServerClusterType, string> LicenseAgreementUriMap
             = new Dictionary<DataServerClusterType, string>
                   {
-                      {DataServerClusterType.EuClusterType, "http://eu.game-portal.example/en/user_agreement"},
-                      {DataServerClusterType.RuClusterType, "http://ru.game-portal.example/ru/user_agreement"},
-                      {DataServerClusterType.NaClusterType, "http://na.game-portal.example/en/user_agreement"}
+                      {DataServerClusterType.Eu, "http://eu.game-portal.example/en/user_agreement"},
+                      {DataServerClusterType.Ru, "http://ru.game-portal.example/ru/user_agreement"},
+                      {DataServerClusterType.Us, "http://na.game-portal.example/en/user_agreement"}
                   };
 
         private static readonly Dictionary<DataServerClusterType, string> SupportUriMap
             = new Dictionary<DataServerClusterType, string>
                   {
-                      {DataServerClusterType.EuClusterType, "https://support.eu.game-portal.example"},
-                      {DataServerClusterType.RuClusterType, "https://support.ru.game-portal.example"},
-                      {DataServerClusterType.NaClusterType, "https://support.na.game-portal.example"}
+                      {DataServerClusterType.Eu, "https://support.eu.game-portal.example"},
+                      {DataServerClusterType.Ru, "https://support.ru.game-portal.example"},
+                      {DataServerClusterType.Us, "https://support.na.game-portal.example"}
                   };
 
         private static readonly Dictionary<DataServerClusterType, string> ForgotPasswordUriMap
             = new Dictionary<DataServerClusterType, string>
                   {
-                      {DataServerClusterType.EuClusterType, "https://eu.game-portal.example/personal/password_reset/new/"},
-                      {DataServerClusterType.RuClusterType, "https://ru.game-portal.example/personal/password_reset/new/"},
-                      {DataServerClusterType.NaClusterType, "https://na.game-portal.example/personal/password_reset/new/"}
+                      {DataServerClusterType.Eu, "https://eu.game-portal.example/personal/password_reset/new/"},
+                      {DataServerClusterType.Ru, "https://ru.game-portal.example/personal/password_reset/new/"},
+                      {DataServerClusterType.Us, "https://na.game-portal.example/personal/password_reset/new/"}
                   };
 
         private static readonly Dictionary<DataServerClusterType, string> SiteUriMap
             = new Dictionary<DataServerClusterType, string>
                   {
-                      {DataServerClusterType.EuClusterType, "http://eu.game-portal.example/"},
-                      {DataServerClusterType.RuClusterType, "http://ru.game-portal.example/"},
-                      {DataServerClusterType.NaClusterType, "http://na.game-portal.example/"}
+                      {DataServerClusterType.Eu, "http://eu.game-portal.example/"},
+                      {DataServerClusterType.Ru, "http://ru.game-portal.example/"},
+                      {DataServerClusterType.Us, "http://na.game-portal.example/"}
                   };
         #endregion
 
@@ -141,8 +141,7 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
             try
             {
                 ValidateSupport(dataServerClusterType);
-                // For EuClusterType this puts "euclustertype" into the template, because the whole
-                // enum name is lower-cased.
+                // The lower-cased enum name is the region code, e.g. "eu" for Eu.
                 RegistrationUrl = string.Format(RegistrationUriTemplate, Enum.GetName(typeof (DataServerClusterType), dataServerClusterType).ToLowerInvariant());
                 ForgotPasswordUrl = ForgotPasswordUriMap[dataServerClusterType];
                 SiteUrl = SiteUriMap[dataServerClusterType];
@@ -163,9 +162,9 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
         {
             switch (type)
             {
-                case DataServerClusterType.EuClusterType:
-                case DataServerClusterType.NaClusterType:
-                case DataServerClusterType.RuClusterType:
+                case DataServerClusterType.Eu:
+                case DataServerClusterType.Us:
+                case DataServerClusterType.Ru:
                     return;
                 default:
                     throw new ArgumentOutOfRangeException("type");

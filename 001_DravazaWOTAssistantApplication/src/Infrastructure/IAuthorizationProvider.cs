@@ -15,5 +15,7 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
         void SignIn(Session session);
 
         void SignOut();
+
+        SessionDetails GetCurrentUserPublicInfo();
     }
 }

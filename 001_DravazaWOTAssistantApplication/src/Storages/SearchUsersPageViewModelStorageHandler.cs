@@ -27,7 +27,7 @@ namespace Dravaza.WOTAssistant.Application.Storages
         {
             // Reruns the search only if the page is still active and the restored session was
             // searching in the background.
-            if (sender.IsActive && sender.SearchSession.Mode == SearchSession.SearchSessionMode.Background)
+            if (sender.IsActive && sender.SearchSession.Mode == SearchSession.SearchSessionMode.Search)
             {
                 sender.Search();
             }

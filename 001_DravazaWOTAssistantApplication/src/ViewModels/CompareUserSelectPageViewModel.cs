@@ -140,12 +140,12 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
         public void NavigateToSearchUsers()
         {
-            _searchSession.Mode = SearchSession.SearchSessionMode.ComparisionSelection;
+            _searchSession.Mode = SearchSession.SearchSessionMode.History;
 
             var type = ComparisionSelectionType;
             // Only SelectBoth forwards the profile account id, because only that mode puts it on
             // the left side.
-            if (ComparisionSelectionType == ComparisionSelectionType.SelectBoth)
+            if (ComparisionSelectionType == ComparisionSelectionType.Profile)
             {
                 this.NavigateOnUIThread<SearchUsersPageViewModel>(
                    () => new UriBuilder<SearchUsersPageViewModel>().WithParam(c => c.ComparisionType, type).WithParam(c => c.CompareUserIdFromProfile, CompareUserIdFromProfile)
@@ -180,13 +180,13 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                 // type leaves the session untouched and skips navigation.
                 switch (ComparisionSelectionType)
                 {
-                    case ComparisionSelectionType.SelectLeftProfile:
+                    case ComparisionSelectionType.First:
                         _comparisionSession.FirstAccountId = CurrentUser.AccountId;
                         break;
-                    case ComparisionSelectionType.SelectRightProfile:
+                    case ComparisionSelectionType.Second:
                         _comparisionSession.SecondAccountId = CurrentUser.AccountId;
                         break;
-                    case ComparisionSelectionType.SelectBoth:
+                    case ComparisionSelectionType.Profile:
                         _comparisionSession.FirstAccountId = CompareUserIdFromProfile;
                         _comparisionSession.SecondAccountId = CurrentUser.AccountId;
 

@@ -149,6 +149,22 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 			this.IsBusy = isBusy;
 		}
 
+		/// <summary>
+		/// Navigates through this screen's navigation service; see CaliburnExtensions.
+		/// </summary>
+		protected void NavigateOnUIThread<TViewModel>(Func<UriBuilder<TViewModel>> uriBuilder)
+		{
+			CaliburnExtensions.NavigateOnUIThread(this, uriBuilder);
+		}
+
+		/// <summary>
+		/// The builder handed to uriBuilder is a new one for the target view model.
+		/// </summary>
+		protected void NavigateOnUIThread<TViewModel>(Func<UriBuilder<TViewModel>, UriBuilder<TViewModel>> uriBuilder)
+		{
+			CaliburnExtensions.NavigateOnUIThread(this, () => uriBuilder(new UriBuilder<TViewModel>()));
+		}
+
 		#region Event handling
 
         /// <summary>

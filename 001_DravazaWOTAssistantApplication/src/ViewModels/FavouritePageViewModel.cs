@@ -5,7 +5,6 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
     using System.Diagnostics.CodeAnalysis;
     using Caliburn.Micro;
     using Domain;
-    using Extensions;
     using Facades;
 
     #endregion
@@ -25,7 +24,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         /// </summary>
         public void NavigateToSearchUsers()
         {
-            SearchSession.Mode = SearchSession.SearchSessionMode.Selection;
+            SearchSession.Mode = SearchSession.SearchSessionMode.History;
             // The comparison type is copied to a local before the navigation parameter lambda
             // reads it.
             var type = ComparisionType;

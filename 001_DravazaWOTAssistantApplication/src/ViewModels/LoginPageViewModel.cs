@@ -23,7 +23,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
     /// </summary>
     public class LoginPageViewModel : ConductorViewModel, ILoginPageViewModel, IHandle<LoadUserPublicInfoCompletedMessage>, IHandle<LoadUserPrivateAccountInfoCompletedMessage>
     {
-        private const DataServerClusterType DefaultCluster = DataServerClusterType.Russia;
+        private const DataServerClusterType DefaultCluster = DataServerClusterType.Ru;
         /// <summary>
         /// One static list shared by every instance; its order is the order shown in the cluster
         /// picker.
@@ -45,9 +45,9 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         {
             Clusters = new BindableCollection<DataServerClusterType>
             {
-                DataServerClusterType.UnitedStates,
-                DataServerClusterType.Russia,
-                DataServerClusterType.Europe
+                DataServerClusterType.Us,
+                DataServerClusterType.Ru,
+                DataServerClusterType.Eu
             };
         }
 
@@ -76,7 +76,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             {
                 bool ret = string.IsNullOrEmpty(this._userCredentials.UserName) &&
                        string.IsNullOrEmpty(this._userCredentials.Password) &&
-                       this._userCredentials.Domain == DataServerClusterType.Russia;
+                       this._userCredentials.Domain == DataServerClusterType.Ru;
                 return ret;
             }
         }
@@ -170,7 +170,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             get
             {
                 return !this.IsBusy &&
-                       this.CurrentCluster != DataServerClusterType.Unknown &&
+                       this.CurrentCluster != DataServerClusterType.Undefined &&
                        !string.IsNullOrEmpty(this._userCredentials.UserName) &&
                        !string.IsNullOrEmpty(this._userCredentials.Password) &&
                        RegularExpressionHelper.IsValidEmail(this._userCredentials.UserName) &&
@@ -186,7 +186,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             {
                 return;
             }
-            this.StartBusiness(isBusy: false);
+            this.StartBusiness(withDataLoading: false);
             // Storage access and message publishing run on a new thread, off the UI thread.
             Microsoft.Phone.Reactive.Scheduler.NewThread.Schedule(
             delegate
@@ -276,7 +276,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
                 this.UserName = string.Empty;
                 this.UserPassword = string.Empty;
-                this.CurrentCluster = DataServerClusterType.UnitedStates;
+                this.CurrentCluster = DataServerClusterType.Us;
                 this.ShouldRememberUser = false;
             }
         }

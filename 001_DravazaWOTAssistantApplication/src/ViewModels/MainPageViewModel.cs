@@ -109,7 +109,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
         public void NavigateToFavourite()
         {
-            this.Navigate<FavouritePageViewModel>(() => new Caliburn.Micro.UriBuilder<FavouritePageViewModel>().WithParam(p => p.ComparisionType, ComparisionSelectionType.FirstClass));
+            this.Navigate<FavouritePageViewModel>(() => new Caliburn.Micro.UriBuilder<FavouritePageViewModel>().WithParam(p => p.ComparisionType, ComparisionSelectionType.Default));
         }
 
         public void NavigateToProfile()

@@ -14,7 +14,6 @@ using Dravaza.WOTAssistant.Domain;
 using Dravaza.WOTAssistant.Domain.Rss;
 using Microsoft.Phone.Controls;
 using Dravaza.WOTAssistant.Application.Facades;
-using Dravaza.WOTAssistant.Domain.Sharing;
 
 namespace Dravaza.WOTAssistant.Application.ViewModels
 {

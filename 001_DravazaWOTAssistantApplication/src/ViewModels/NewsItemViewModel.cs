@@ -222,7 +222,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             this._description = string.Empty;
             this._publicationDate = DateTime.MinValue;
             this._guid = DateTime.MinValue;
-            this._clusterType = DataServerClusterType.Unknown;
+            this._clusterType = DataServerClusterType.Undefined;
             this._isRead = false;
             this._xaml = null;
             #endregion

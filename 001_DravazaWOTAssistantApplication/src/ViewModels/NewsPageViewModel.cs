@@ -213,5 +213,29 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             _newsRepository = newsRepository;
             _dataServerClusterType = dataServerClusterType;
         }
+
+        /// <summary>
+        /// Drops the stored items of the cluster that the fresh list no longer has.
+        /// </summary>
+        public void RemoveOld(List<NewsItem> newsItems)
+        {
+            var oldItems = _newsRepository
+                .Where(n => n.ClusterType == _dataServerClusterType && !newsItems.Any(f => f.Guid == n.Guid))
+                .ToList();
+            _newsRepository.Remove(oldItems);
+        }
+
+        /// <summary>
+        /// Stores the fresh items not kept yet; a kept item stays as it is, with its read mark and
+        /// content.
+        /// </summary>
+        public void InsertNew(List<NewsItem> newsItems)
+        {
+            var storedGuids = _newsRepository
+                .Where(n => n.ClusterType == _dataServerClusterType)
+                .Select(n => n.Guid)
+                .ToList();
+            _newsRepository.SaveRange(newsItems.Where(n => !storedGuids.Contains(n.Guid)).ToList());
+        }
     }
 }

@@ -98,7 +98,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             _searchFavouriteModels.Clear();
 
             IsClearOptionEnabled = false;
-            SearchSession.Mode = SearchSession.SearchSessionMode.Searched;
+            SearchSession.Mode = SearchSession.SearchSessionMode.Search;
 
             _pageNumber = 0;
             HasDataForLoading = true;
@@ -133,7 +133,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             // Update throws on null, so a null view model fails here before the null check below
             // is reached.
             Update(item, true);
-            if (SearchSession.Mode != SearchSession.SearchSessionMode.Rememebered || item == null)
+            if (SearchSession.Mode != SearchSession.SearchSessionMode.History || item == null)
             {
                 return;
             }
@@ -158,7 +158,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         {
             base.OnActivate();
             CurrentUser = null;
-            if (SearchSession.Mode == SearchSession.SearchSessionMode.Rememebered)
+            if (SearchSession.Mode == SearchSession.SearchSessionMode.History)
             {
                 IsLoadingData = false;
                 HasDataForLoading = false;
@@ -223,7 +223,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         {
             // A failure still ends the busy state; it is passed as successful, so the page is
             // simply released.
-            HandleIfActive(m => StopBusiness(markAsSuccessfull: true), message);
+            HandleIfActive(m => StopBusiness(withDataLoading: true), message);
         }
         public void Handle(SearchUsersCompletedMessage message)
         {
@@ -234,7 +234,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                                        HandleResult(m.Users);
                                    }
                                    DisposeSearchTask();
-                                   StopBusiness(markAsSuccessfull: true);
+                                   StopBusiness(withDataLoading: true);
                                }, message);
         }
 
@@ -259,6 +259,18 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                 _pageNumber++;
             }
             MergeFavouritesAndSearchedUsers(searchedMembers);
+        }
+
+        /// <summary>
+        /// Appends the found players to the list, each marked when it is among the favourites.
+        /// </summary>
+        private void MergeFavouritesAndSearchedUsers(List<Member> searchedMembers)
+        {
+            foreach (var member in searchedMembers)
+            {
+                var isFavourite = FavouriteUsers.Any(e => e.AccountId == member.AccountId);
+                _searchFavouriteModels.Add(new UserSearchHistoryEntityViewModel(member, isFavourite));
+            }
         }
     }
 }

@@ -231,7 +231,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                                             this.SearchHistoryFacade.AddToRemembered(vm.Model);
                                         }
 
-                                        if (this.ComparisionType != ComparisionSelectionType.None)
+                                        if (this.ComparisionType != ComparisionSelectionType.Default)
                                          {
                                              var uriBuilder = new UriBuilder<ProfileComparision.ProfilePageViewModel>();
                                              // If comparision from search history was activate
@@ -241,16 +241,16 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                                              {
                                                  switch (this.ComparisionType)
                                                  {
-                                                     case ComparisionSelectionType.FirstSelection:
+                                                     case ComparisionSelectionType.First:
                                                          // These cases read CurrentUser again instead of the
                                                          // captured vm, so they rely on the selection not
                                                          // changing in between.
                                                          this._comparisionSession.FirstAccountId = this.CurrentUser.AccountId;
                                                          break;
-                                                     case ComparisionSelectionType.SecondSelection:
+                                                     case ComparisionSelectionType.Second:
                                                          this._comparisionSession.SecondAccountId = this.CurrentUser.AccountId;
                                                          break;
-                                                     case ComparisionSelectionType.BothSelection:
+                                                     case ComparisionSelectionType.Profile:
                                                          // BothSelection pairs the profile the comparison
                                                          // started from with the newly picked player.
                                                          this._comparisionSession.FirstAccountId = this.CompareUserIdFromProfile;
@@ -269,7 +269,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
                                              // Reset so the next profile pick opens a plain
                                              // profile instead of another comparison.
-                                             this.ComparisionType = ComparisionSelectionType.None;
+                                             this.ComparisionType = ComparisionSelectionType.Default;
 
                                              this.NavigateOnUIThread(() => uriBuilder);
 

@@ -166,7 +166,7 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
                 // ordered by nickname; remembered (non-favourite) entries are excluded.
                 return repository
                     .Where(e => e.Key.OwnerAccountId == OwnerId
-                        && e.Key.ClusterType == (int) ClusterType
+                        && e.Key.ClusterType == ClusterType
                         && e.IsInFavourites)
                     .Select(e => e.Member)
                     .OrderBy(e => e.NickName);
@@ -179,7 +179,7 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
             {
                 return repository
                     .Where(e => e.Key.OwnerAccountId == OwnerId
-                        && e.Key.ClusterType == (int) ClusterType
+                        && e.Key.ClusterType == ClusterType
                         && !e.IsInFavourites)
                     .Select(e => e.Member)
                     .OrderBy(e => e.NickName);
@@ -236,7 +236,7 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
                 // running while the repository changes.
                 var entities = repository
                     .Where(e => e.Key.OwnerAccountId == OwnerId
-                        && e.Key.ClusterType == (int) ClusterType
+                        && e.Key.ClusterType == ClusterType
                         && !e.IsInFavourites)
                     .ToList();
 

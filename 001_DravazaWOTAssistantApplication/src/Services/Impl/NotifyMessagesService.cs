@@ -15,7 +15,6 @@ using Microsoft.Phone.Reactive;
 using System.IO.IsolatedStorage;
 using System.IO.IsolatedStorage.Extensions;
 using Dravaza.WOTAssistant.RemoteDataServer.Interactivity;
-using Dravaza.WOTAssistant.RemoteDataServer.Interactivity.ServiceProxy;
 
 namespace Dravaza.WOTAssistant.Application.Services.Impl
 {
@@ -89,11 +88,11 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
         {
             switch (clusterType)
             {
-                    case DataServerClusterType.EU:
+                    case DataServerClusterType.Eu:
                         return string.Format("last_message_{0}_id", "eu");
-                    case DataServerClusterType.RU:
+                    case DataServerClusterType.Ru:
                         return string.Format("last_message_{0}_id", "ru");
-                    case DataServerClusterType.US:
+                    case DataServerClusterType.Us:
                         return string.Format("last_message_{0}_id", "us");
                 default:
                     throw new ArgumentOutOfRangeException("clusterType");

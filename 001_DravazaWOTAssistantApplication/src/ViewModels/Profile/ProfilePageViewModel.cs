@@ -12,7 +12,6 @@ using Tequila.Phone.Infrastructure;
 using Tequila.Phone.System.Extensions;
 using Dravaza.WOTAssistant.Application.Facades;
 using Dravaza.WOTAssistant.Application.Messages;
-using Dravaza.WOTAssistant.Application.Providers.ApplicationBar;
 using Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision;
 using Dravaza.WOTAssistant.Domain;
 using Dravaza.WOTAssistant.Localization;
@@ -618,7 +617,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
             var userAccountId = UserAccountId;
 
             this.NavigateOnUIThread<CompareUserSelectPageViewModel>(() => new UriBuilder<CompareUserSelectPageViewModel>()
-                .WithParam(u => u.ComparisionSelectionType, ComparisionSelectionType.Both)
+                .WithParam(u => u.ComparisionSelectionType, ComparisionSelectionType.Profile)
                 .WithParam(u => u.CompareUserIdFromProfile, userAccountId));
         }
 

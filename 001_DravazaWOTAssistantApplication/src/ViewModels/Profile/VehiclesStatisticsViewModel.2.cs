@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Dravaza.WOTAssistant.Domain;
-using Dravaza.WOTAssistant.Common.Diagnostics;
 
 namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 {

@@ -1,4 +1,3 @@
-using Dravaza.WOTAssistant.Core.Extensions;
 using Dravaza.WOTAssistant.Domain;
 namespace Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision
 {

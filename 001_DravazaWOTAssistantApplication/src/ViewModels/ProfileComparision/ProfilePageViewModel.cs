@@ -151,12 +151,12 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision
 
         public void ChooseFirstPlayer()
         {
-            NavigateToUserSelect(ComparisionSelectionType.FirstAccount);
+            NavigateToUserSelect(ComparisionSelectionType.First);
         }
 
         public void ChooseSecondPlayer()
         {
-            NavigateToUserSelect(ComparisionSelectionType.SecondAccount);
+            NavigateToUserSelect(ComparisionSelectionType.Second);
         }
 
         private void SchedulePrepareData() 

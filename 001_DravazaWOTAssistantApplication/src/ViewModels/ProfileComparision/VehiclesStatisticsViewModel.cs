@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Dravaza.WOTAssistant.Domain;
-using Dravaza.WOTAssistant.Common.Diagnostics;
 
 namespace Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision
 {

@@ -2,6 +2,7 @@ using System;
 using System.IO.IsolatedStorage;
 using System.Security.Cryptography;
 using System.Text;
+using Dravaza.WOTAssistant.Core.DataAccess.Service;
 
 namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
 {
@@ -9,7 +10,7 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
     /// Stores string settings in application settings, encrypted with the platform data protection
     /// API so they are bound to the current user and device.
     /// </summary>
-    public class EncryptedRepository
+    public class EncryptedRepository : ISettingsService
     {
         public void Save(string key, string value)
         {

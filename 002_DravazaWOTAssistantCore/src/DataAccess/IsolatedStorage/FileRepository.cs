@@ -1,10 +1,11 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
+using Dravaza.WOTAssistant.Core.DataAccess.Service;
 
 namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
 {
-    public class FileRepository
+    public class FileRepository : IFileStorageManager
     { 
         /// <summary>
         /// A null stream is ignored; otherwise any existing file is replaced by the whole content.

@@ -1,0 +1,6 @@
+namespace Dravaza.WOTAssistant.Application.Messages
+{
+    public class SearchUsersFailureMessage : ApplicationServiceFailureMessage
+    {
+    }
+}

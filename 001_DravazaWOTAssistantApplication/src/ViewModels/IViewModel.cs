@@ -1,0 +1,9 @@
+namespace Dravaza.WOTAssistant.Application.ViewModels
+{
+    /// <summary>
+    /// Marks the view models of the application's pages.
+    /// </summary>
+    public interface IViewModel
+    {
+    }
+}
