@@ -1,5 +1,6 @@
 // Stand-in for the phone's System.IO.IsolatedStorage.IsolatedStorageSettings: a per-application
-// key/value store kept in a file of the isolated storage, written through on every change.
+// key/value store kept in a file of the isolated storage, read on every call and written through on
+// every change, so it is always what the storage holds.
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
@@ -12,82 +13,59 @@ namespace System.IO.IsolatedStorage
         private static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(Dictionary<string, object>),
             new[] { typeof(byte[]), typeof(long), typeof(int), typeof(string), typeof(bool), typeof(DateTime) });
 
-        private static IsolatedStorageSettings _applicationSettings;
-
-        private readonly Dictionary<string, object> _values;
-
         private IsolatedStorageSettings()
         {
-            using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
-            {
-                if (isf.FileExists(FileName))
-                {
-                    using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Open, isf))
-                    {
-                        _values = (Dictionary<string, object>)Serializer.ReadObject(stream);
-                    }
-                }
-            }
-
-            _values = _values ?? new Dictionary<string, object>();
         }
 
-        public static IsolatedStorageSettings ApplicationSettings
-        {
-            get
-            {
-                lock (Serializer)
-                {
-                    return _applicationSettings ?? (_applicationSettings = new IsolatedStorageSettings());
-                }
-            }
-        }
+        public static IsolatedStorageSettings ApplicationSettings { get; } = new IsolatedStorageSettings();
 
         public object this[string key]
         {
             get
             {
-                lock (_values)
-                {
-                    return _values[key];
-                }
+                return Change(values => values[key], false);
             }
             set
             {
-                lock (_values)
-                {
-                    _values[key] = value;
-                    Save();
-                }
+                Change(values => values[key] = value, true);
             }
         }
 
         public bool Contains(string key)
         {
-            lock (_values)
-            {
-                return _values.ContainsKey(key);
-            }
+            return Change(values => values.ContainsKey(key), false);
         }
 
         public bool Remove(string key)
         {
-            lock (_values)
-            {
-                bool removed = _values.Remove(key);
-                Save();
-                return removed;
-            }
+            return Change(values => values.Remove(key), true);
         }
 
-        public void Save()
+        private T Change<T>(Func<Dictionary<string, object>, T> change, bool save)
         {
-            lock (_values)
+            lock (Serializer)
             {
                 using (IsolatedStorageFile isf = IsolatedStorageFile.GetUserStoreForApplication())
-                using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Create, isf))
                 {
-                    Serializer.WriteObject(stream, _values);
+                    var values = new Dictionary<string, object>();
+                    if (isf.FileExists(FileName))
+                    {
+                        using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Open, isf))
+                        {
+                            values = (Dictionary<string, object>)Serializer.ReadObject(stream);
+                        }
+                    }
+
+                    T result = change(values);
+                    if (save)
+                    {
+                        using (var stream = new IsolatedStorageFileStream(FileName, FileMode.Create, isf))
+                        {
+                            Serializer.WriteObject(stream, values);
+                        }
+                    }
+
+                    return result;
                 }
             }
         }

@@ -1,0 +1,52 @@
+using System;
+using System.IO;
+using WOTAssistant.Stubs.PhoneHost;
+using WOTAssistant.Tests.DataServer;
+using Xunit;
+
+namespace WOTAssistant.Tests.App
+{
+    /// <summary>
+    /// Runs the app on the phone stand-in against the data-server stand-in. The app's tests share the
+    /// phone's UI thread and the standard output, so they run one at a time.
+    /// </summary>
+    [Collection(Collection)]
+    public abstract class PhoneTestsBase
+    {
+        public const string Collection = "Phone";
+
+        protected readonly Phone Phone = new Phone();
+
+        /// <summary>Starts the app afresh, on an empty isolated storage.</summary>
+        protected void Start()
+        {
+            Phone.Start(true);
+        }
+
+        /// <summary>Runs the commands and gives what the phone printed meanwhile.</summary>
+        protected string Run(params string[] commands)
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                foreach (string command in commands)
+                {
+                    Phone.Run(command);
+                }
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            return output.ToString();
+        }
+    }
+
+    [CollectionDefinition(PhoneTestsBase.Collection)]
+    public class PhoneCollection : ICollectionFixture<DataServerFixture>
+    {
+    }
+}
