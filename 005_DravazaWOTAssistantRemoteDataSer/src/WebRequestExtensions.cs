@@ -23,7 +23,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
         {
             try
             {
-                var webRequest = (HttpWebRequest)WebRequest.Create(uri);
+                WebRequest webRequest = WebRequest.Create(uri);
                 webRequest.Method = "GET";
                 onRequestReady(request, webRequest);
             }
@@ -37,7 +37,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
         {
             try
             {
-                var webRequest = (HttpWebRequest)WebRequest.Create(uri);
+                WebRequest webRequest = WebRequest.Create(uri);
                 webRequest.Method = "POST";
                 webRequest.ContentType = FormContentType;
                 webRequest.BeginGetRequestStream(ar =>

@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Net;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
@@ -29,7 +30,7 @@ namespace WOTAssistant.Stubs.PhoneHost
   show                          print the current page
   set <Property> <value>        set a property: text, number, true/false, an enum name, or <List>[<n>]
   tap <Action> [<argument>]     tap an action; its argument: <List>[<n>] or a URI
-  back                          the back button
+  back                          the back button (it dismisses an open message box)
   deactivate                    leave the app
   activate dormant|tombstoned   come back to it, kept in memory or started afresh from its saved state
   answer [<n>]                  pick button n of the open message box; no n dismisses it
@@ -37,7 +38,8 @@ namespace WOTAssistant.Stubs.PhoneHost
   quit                          close the app";
 
         private const string StartPage = "/Views/LoginPage.xaml";
-        private const int QuietPolls = 4;
+        private const int QuietPolls = 3;
+        private static readonly TimeSpan MaxWait = TimeSpan.FromSeconds(20);
 
         private static readonly Regex ItemReference = new Regex(@"^(\w+)\[(\d+)\]$");
         private static readonly object Sync = new object();
@@ -96,6 +98,11 @@ namespace WOTAssistant.Stubs.PhoneHost
 
             try
             {
+                if (Guide.OpenMessageBox != null && (words[0] == "set" || words[0] == "tap"))
+                {
+                    throw new InvalidOperationException("A message box covers the page; answer it first.");
+                }
+
                 switch (words[0])
                 {
                     case "show":
@@ -107,6 +114,12 @@ namespace WOTAssistant.Stubs.PhoneHost
                         OnUIThread(() => Tap(words[1], words.Length > 2 ? words[2] : null));
                         break;
                     case "back":
+                        if (Guide.OpenMessageBox != null)
+                        {
+                            Guide.AnswerMessageBox(null);
+                            break;
+                        }
+
                         if (!Frame.CanGoBack)
                         {
                             return false;
@@ -122,7 +135,13 @@ namespace WOTAssistant.Stubs.PhoneHost
                         Activate(words.Length > 1 && words[1] == "tombstoned");
                         break;
                     case "answer":
-                        Guide.AnswerMessageBox(words.Length > 1 ? int.Parse(words[1]) : (int?)null);
+                        int? button = words.Length > 1 ? int.Parse(words[1]) : (int?)null;
+                        if (Guide.OpenMessageBox != null && button >= Guide.OpenMessageBox.Buttons.Count)
+                        {
+                            throw new InvalidOperationException("The message box has no button " + button + ".");
+                        }
+
+                        Guide.AnswerMessageBox(button);
                         break;
                     case "wait":
                         break;
@@ -153,12 +172,16 @@ namespace WOTAssistant.Stubs.PhoneHost
                 });
         }
 
-        /// <summary>Waits until the UI thread, the scheduled background work and the HTTP calls are quiet.</summary>
+        /// <summary>
+        /// Waits until the UI thread, the scheduled background work and the HTTP calls are quiet (at most
+        /// MaxWait, in case the app lost track of a request).
+        /// </summary>
         public void WaitForIdle()
         {
-            for (int quiet = 0; quiet < QuietPolls; )
+            var waited = Stopwatch.StartNew();
+            for (int quiet = 0; quiet < QuietPolls && waited.Elapsed < MaxWait; )
             {
-                Thread.Sleep(50);
+                Thread.Sleep(20);
                 bool idle = Deployment.Current.Dispatcher.PendingCount == 0 &&
                             Microsoft.Phone.Reactive.Scheduler.PendingCount == 0 &&
                             Volatile.Read(ref _httpRequests) == 0;
@@ -190,7 +213,7 @@ namespace WOTAssistant.Stubs.PhoneHost
                     return;
                 }
 
-                DiagnosticListener.AllListeners.Subscribe(new HttpRequestCounter());
+                WebRequest.RegisterPrefix("http://", new CountedRequestCreator());
                 _uiThread = new Thread(() =>
                     {
                         try
@@ -383,35 +406,85 @@ namespace WOTAssistant.Stubs.PhoneHost
                    (value is INotifyPropertyChanged || value.GetType().Namespace.Contains(".Domain"));
         }
 
-        /// <summary>Counts the HTTP calls in flight, so waiting for idle waits for them too.</summary>
-        private sealed class HttpRequestCounter : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+        /// <summary>
+        /// The phone's network: each HTTP request counts as background work from its creation until the
+        /// callbacks of its request stream and its response have returned.
+        /// </summary>
+        private sealed class CountedRequestCreator : IWebRequestCreate
         {
-            public void OnNext(DiagnosticListener listener)
+            public WebRequest Create(Uri uri)
             {
-                if (listener.Name == "HttpHandlerDiagnosticListener")
-                {
-                    listener.Subscribe(this);
-                }
+                return new CountedRequest(WebRequest.CreateDefault(uri));
+            }
+        }
+
+        private sealed class CountedRequest : WebRequest
+        {
+            private readonly WebRequest _request;
+            private int _begun;
+
+            public CountedRequest(WebRequest request)
+            {
+                _request = request;
+                Interlocked.Increment(ref _httpRequests);
             }
 
-            public void OnNext(KeyValuePair<string, object> e)
+            public override string Method
             {
-                if (e.Key.EndsWith("HttpRequestOut.Start"))
+                get { return _request.Method; }
+                set { _request.Method = value; }
+            }
+
+            public override string ContentType
+            {
+                get { return _request.ContentType; }
+                set { _request.ContentType = value; }
+            }
+
+            public override Uri RequestUri
+            {
+                get { return _request.RequestUri; }
+            }
+
+            public override IAsyncResult BeginGetRequestStream(AsyncCallback callback, object state)
+            {
+                return _request.BeginGetRequestStream(Counted(callback), state);
+            }
+
+            public override Stream EndGetRequestStream(IAsyncResult asyncResult)
+            {
+                return _request.EndGetRequestStream(asyncResult);
+            }
+
+            public override IAsyncResult BeginGetResponse(AsyncCallback callback, object state)
+            {
+                return _request.BeginGetResponse(Counted(callback), state);
+            }
+
+            public override WebResponse EndGetResponse(IAsyncResult asyncResult)
+            {
+                return _request.EndGetResponse(asyncResult);
+            }
+
+            /// <summary>The first callback takes over the hold of the creation; each further one adds its own.</summary>
+            private AsyncCallback Counted(AsyncCallback callback)
+            {
+                if (Interlocked.Exchange(ref _begun, 1) == 1)
                 {
                     Interlocked.Increment(ref _httpRequests);
                 }
-                else if (e.Key.EndsWith("HttpRequestOut.Stop"))
-                {
-                    Interlocked.Decrement(ref _httpRequests);
-                }
-            }
 
-            public void OnError(Exception error)
-            {
-            }
-
-            public void OnCompleted()
-            {
+                return result =>
+                    {
+                        try
+                        {
+                            callback(result);
+                        }
+                        finally
+                        {
+                            Interlocked.Decrement(ref _httpRequests);
+                        }
+                    };
             }
         }
     }

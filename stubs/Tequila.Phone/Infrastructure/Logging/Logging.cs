@@ -48,7 +48,7 @@ namespace Tequila.Phone.Infrastructure.Logging
 
             public void Write(Level level, global::System.Exception exception)
             {
-                Write(level, "{0}", exception);
+                Write(level, "{0}: {1}", exception.GetType().Name, exception.Message);
             }
 
             public void Write(Level level, string message)
