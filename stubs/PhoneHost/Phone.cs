@@ -315,10 +315,11 @@ namespace WOTAssistant.Stubs.PhoneHost
         private object Value(Type type, string text)
         {
             Match item = ItemReference.Match(text);
-            PropertyInfo list = item.Success ? Page.GetType().GetProperty(item.Groups[1].Value) : null;
-            if (list != null && typeof(IList).IsAssignableFrom(list.PropertyType))
+            PropertyInfo property = item.Success ? Page.GetType().GetProperty(item.Groups[1].Value) : null;
+            var list = property == null ? null : property.GetValue(Page) as IList;
+            if (list != null)
             {
-                return ((IList)list.GetValue(Page))[int.Parse(item.Groups[2].Value)];
+                return list[int.Parse(item.Groups[2].Value)];
             }
 
             if (type == typeof(NavigationEventArgs))
@@ -384,7 +385,7 @@ namespace WOTAssistant.Stubs.PhoneHost
 
             return string.Join(", ", OwnProperties(element)
                 .Select(p => new { p.Name, Value = p.GetValue(element) })
-                .Where(p => IsScalar(p.Value))
+                .Where(p => IsScalar(p.Value) && !string.IsNullOrEmpty(Convert.ToString(p.Value)))
                 .Select(p => p.Name + "=" + p.Value));
         }
 
@@ -399,11 +400,10 @@ namespace WOTAssistant.Stubs.PhoneHost
             return value == null || value is string || value is Uri || value is DateTime || value.GetType().IsPrimitive || value.GetType().IsEnum;
         }
 
-        /// <summary>The app's own view models and data, not its services.</summary>
+        /// <summary>The app's own view models, not its services or the data behind them.</summary>
         private static bool IsModel(object value)
         {
-            return value.GetType().Namespace.StartsWith("Dravaza") &&
-                   (value is INotifyPropertyChanged || value.GetType().Namespace.Contains(".Domain"));
+            return value.GetType().Namespace.StartsWith("Dravaza") && value is INotifyPropertyChanged;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Microsoft.Xna.Framework.GamerServices;
 using WOTAssistant.Stubs.PhoneHost;
 using WOTAssistant.Tests.DataServer;
 using Xunit;
@@ -21,6 +22,16 @@ namespace WOTAssistant.Tests.App
         protected void Start()
         {
             Phone.Start(true);
+        }
+
+        /// <summary>Logs in from the login page and dismisses the server's notices.</summary>
+        protected void LogIn(string userName, string password, string cluster)
+        {
+            Run("set UserName " + userName, "set UserPassword " + password, "set CurrentCluster " + cluster, "tap Login");
+            while (Guide.OpenMessageBox != null)
+            {
+                Run("answer");
+            }
         }
 
         /// <summary>Runs the commands and gives what the phone printed meanwhile.</summary>

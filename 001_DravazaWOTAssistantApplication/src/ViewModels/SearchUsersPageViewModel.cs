@@ -37,7 +37,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
         /// <summary>
         /// The getter reads _noMoreLoading, which starts as true and means there are more pages to
-        /// fetch; the setter raises the change notice for QueryText.
+        /// fetch.
         /// </summary>
         public bool HasDataForLoading
         {
@@ -45,7 +45,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             set
             {
                 _noMoreLoading = value;
-                NotifyOfPropertyChange(() => QueryText);
+                NotifyOfPropertyChange(() => HasDataForLoading);
             }
         }
 
