@@ -14,7 +14,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity.Domain
     /// </summary>
     public static class Extensions
     {
-        private const string NationImageUrlTemplateValue = "{0}/static/{1}/common/img/nation/{2}.png";
+        private const string NationImageUrlTemplateValue = "{0}static/{1}/common/img/nation/{2}.png";
         private const string VehicleImageUrlTemplateValue = "{0}{1}";
         private const string EmblemImageUrlTemplateValue = "{0}{1}";
 

@@ -372,13 +372,17 @@ namespace WOTAssistant.Stubs.PhoneHost
                     Console.WriteLine("{0}{1}:", indent, property.Name);
                     PrintProperties(value, indent + "  ", depth + 1);
                 }
+                else if (IsOwn(value))
+                {
+                    Console.WriteLine("{0}{1}: {2}", indent, property.Name, Summary(value));
+                }
             }
         }
 
         /// <summary>One line: the value itself, or the scalar properties of a model.</summary>
         private static string Summary(object element)
         {
-            if (IsScalar(element) || !IsModel(element))
+            if (IsScalar(element) || !IsOwn(element))
             {
                 return Convert.ToString(element);
             }
@@ -400,10 +404,15 @@ namespace WOTAssistant.Stubs.PhoneHost
             return value == null || value is string || value is Uri || value is DateTime || value.GetType().IsPrimitive || value.GetType().IsEnum;
         }
 
-        /// <summary>The app's own view models, not its services or the data behind them.</summary>
+        /// <summary>The app's own view models (printed in full), not its data (on one line).</summary>
         private static bool IsModel(object value)
         {
-            return value.GetType().Namespace.StartsWith("Dravaza") && value is INotifyPropertyChanged;
+            return IsOwn(value) && value is INotifyPropertyChanged;
+        }
+
+        private static bool IsOwn(object value)
+        {
+            return value.GetType().Namespace.StartsWith("Dravaza");
         }
 
         /// <summary>

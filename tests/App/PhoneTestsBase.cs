@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Microsoft.Xna.Framework.GamerServices;
 using WOTAssistant.Stubs.PhoneHost;
@@ -18,9 +19,10 @@ namespace WOTAssistant.Tests.App
 
         protected readonly Phone Phone = new Phone();
 
-        /// <summary>Starts the app afresh, on an empty isolated storage.</summary>
+        /// <summary>Starts the app afresh, on an empty isolated storage, on a phone set to US English.</summary>
         protected void Start()
         {
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("en-US");
             Phone.Start(true);
         }
 

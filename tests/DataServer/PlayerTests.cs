@@ -52,6 +52,7 @@ namespace WOTAssistant.Tests.DataServer
             Assert.Equal(new[] { "BT-7", "T-34", "KV-1", "SU-85", "M7 Priest" }, classes.Select(c => c.Items.Single().LocalizedName));
             Assert.Equal(180, olga.MediumTanks.Items.Single().BattlesCount);
             Assert.Equal(Url + "/static/vehicles/t34.png", olga.MediumTanks.Items.Single().VehicleImageUri.AbsoluteUri);
+            Assert.Equal(Url + "/static/3.0.8.2/common/img/nation/ussr.png", olga.MediumTanks.Items.Single().NationFlagUri.AbsoluteUri);
 
             Assert.Equal(ErrorType.UserNotFound, PublicInfo(session, 2001).Error);
         }
