@@ -356,7 +356,7 @@ namespace WOTAssistant.Stubs.PhoneHost
 
                 if (IsScalar(value))
                 {
-                    Console.WriteLine("{0}{1}: {2}", indent, property.Name, value);
+                    Console.WriteLine("{0}{1}: {2}", indent, property.Name, OneLine(value));
                 }
                 else if (value is IEnumerable)
                 {
@@ -390,7 +390,13 @@ namespace WOTAssistant.Stubs.PhoneHost
             return string.Join(", ", OwnProperties(element)
                 .Select(p => new { p.Name, Value = p.GetValue(element) })
                 .Where(p => IsScalar(p.Value) && !string.IsNullOrEmpty(Convert.ToString(p.Value)))
-                .Select(p => p.Name + "=" + p.Value));
+                .Select(p => p.Name + "=" + OneLine(p.Value)));
+        }
+
+        /// <summary>A value on one line: its line breaks written as \n.</summary>
+        private static string OneLine(object value)
+        {
+            return Convert.ToString(value).Replace("\r\n", "\\n").Replace("\n", "\\n");
         }
 
         private static IEnumerable<PropertyInfo> OwnProperties(object model)

@@ -6,6 +6,9 @@ using WOTAssistant.Stubs.PhoneHost;
 using WOTAssistant.Tests.DataServer;
 using Xunit;
 
+// The phone tests change the data server's address for a while; nothing runs beside them.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace WOTAssistant.Tests.App
 {
     /// <summary>

@@ -27,7 +27,8 @@ namespace Dravaza.WOTAssistant.Application.EventHandlers
                     IHandle<ImageSharingServiceFailureMessage>,
                     IHandle<SocialNetworkPostFailureMessage>,
                     IHandle<SocialNetworkPostSuccessMessage>,
-                    IHandle<SearchInputValidationMessage>
+                    IHandle<SearchInputValidationMessage>,
+                    IHandle<LoadNewsFailureMessage>
     {
         public void Handle(SearchUsersFailureMessage message)
         {
@@ -83,10 +84,6 @@ namespace Dravaza.WOTAssistant.Application.EventHandlers
             message.Handled = TryHandleException(message.Error);            
         }
 
-        /// <summary>
-        /// This handler is not among the IHandle interfaces declared on the class, so an aggregator
-        /// that dispatches through those interfaces won't call it.
-        /// </summary>
         public void Handle(LoadNewsFailureMessage message)
         {
             if (!HandleApplicationServiceFailure(message))

@@ -199,8 +199,8 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             // raised; use Update(model, true) for a screen already bound.
             this._title = model.Title;
             this._link = model.Link;
-            // A null link is formatted as an empty string in the template.
-            this._messageForFullContent = string.Format(Localization.ApplicationResources.FullNewsMessageTemplate, this._link);
+            // The template takes the title, the date and the message of the item.
+            this._messageForFullContent = string.Format(Localization.ApplicationResources.FullNewsMessageTemplate, model.Title, model.PublicationDate, model.Description);
             this._description = model.Description;
             this._publicationDate = model.PublicationDate;
             this._guid = model.Guid;
