@@ -31,7 +31,7 @@ namespace WOTAssistant.Stubs.PhoneHost
   set <Property> <value>        set a property: text, number, true/false, an enum name, or <List>[<n>]
   tap <Action> [<argument>]     tap an action; its argument: <List>[<n>] or a URI
   back                          the back button (it dismisses an open message box)
-  deactivate                    leave the app
+  deactivate                    leave the app (opening the browser leaves it too)
   activate dormant|tombstoned   come back to it, kept in memory or started afresh from its saved state
   answer [<n>]                  pick button n of the open message box; no n dismisses it
   wait                          wait until background work is done
@@ -79,7 +79,7 @@ namespace WOTAssistant.Stubs.PhoneHost
 
             OnUIThread(() =>
                 {
-                    new PhoneApplicationService(StartupMode.Launch, null);
+                    Watch(new PhoneApplicationService(StartupMode.Launch, null));
                     CreateApp();
                     PhoneApplicationService.Current.RaiseLaunching();
                     Frame.Navigate(new Uri(StartPage, UriKind.Relative));
@@ -98,6 +98,11 @@ namespace WOTAssistant.Stubs.PhoneHost
 
             try
             {
+                if (_deactivated && (words[0] == "set" || words[0] == "tap" || words[0] == "back" || words[0] == "answer" || words[0] == "deactivate"))
+                {
+                    throw new InvalidOperationException("The app is not in front; activate it first.");
+                }
+
                 if (Guide.OpenMessageBox != null && (words[0] == "set" || words[0] == "tap"))
                 {
                     throw new InvalidOperationException("A message box covers the page; answer it first.");
@@ -129,7 +134,6 @@ namespace WOTAssistant.Stubs.PhoneHost
                         break;
                     case "deactivate":
                         OnUIThread(() => PhoneApplicationService.Current.RaiseDeactivated());
-                        _deactivated = true;
                         break;
                     case "activate":
                         Activate(words.Length > 1 && words[1] == "tombstoned");
@@ -196,6 +200,11 @@ namespace WOTAssistant.Stubs.PhoneHost
                 {
                     Console.WriteLine("== {0} ({1})", Frame.CurrentSource, Page == null ? null : Page.GetType().Name);
                     PrintProperties(Page, "  ", 0);
+                    if (_deactivated)
+                    {
+                        Console.WriteLine("  (the app is in the background; activate it)");
+                    }
+
                     GuideMessageBox box = Guide.OpenMessageBox;
                     if (box != null)
                     {
@@ -239,6 +248,13 @@ namespace WOTAssistant.Stubs.PhoneHost
             Caliburn.Micro.Execute.OnUIThread(action);
         }
 
+        /// <summary>The app leaves the front when it is deactivated, by the user or by a task it starts.</summary>
+        private void Watch(PhoneApplicationService service)
+        {
+            _deactivated = false;
+            service.Deactivated += (sender, e) => _deactivated = true;
+        }
+
         private static void CreateApp()
         {
             new Dravaza.WOTAssistant.Application.App();
@@ -267,7 +283,7 @@ namespace WOTAssistant.Stubs.PhoneHost
             Uri page = Frame.CurrentSource;
             OnUIThread(() =>
                 {
-                    new PhoneApplicationService(StartupMode.Activate, state);
+                    Watch(new PhoneApplicationService(StartupMode.Activate, state));
                     CreateApp();
                     PhoneApplicationService.Current.RaiseActivated(false);
                     Frame.Navigate(page);

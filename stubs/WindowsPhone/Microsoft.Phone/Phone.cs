@@ -1,7 +1,8 @@
 // Stand-in for the phone's Microsoft.Phone.Controls, Microsoft.Phone.Shell and Microsoft.Phone.Tasks
 // members the app calls: the frames, the web browser's navigating arguments, the application service
 // with its state and four lifetime events (raised by the phone host through the Raise... methods), the
-// system tray's progress indicator, and the web browser task, which prints the address it would open.
+// system tray's progress indicator, and the web browser task, which prints the address it would open
+// and, as the browser comes to the front, deactivates the app.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -150,9 +151,11 @@ namespace Microsoft.Phone.Tasks
     {
         public Uri Uri { get; set; }
 
+        /// <summary>The browser opens over the app, so the phone deactivates the app, as it does for every task.</summary>
         public void Show()
         {
             Console.WriteLine("[WebBrowserTask] {0}", Uri);
+            System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => Microsoft.Phone.Shell.PhoneApplicationService.Current.RaiseDeactivated());
         }
     }
 }

@@ -287,12 +287,12 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
                 }
                 bool newMessageCircle = true;
                 // For example, a 600-character body gives a first page of 252 characters plus
-                // "...", which is 255. The remaining 348 are 256 or more, so the next page is
+                // "...", which is 255. The remaining 348 are more than 252, so the next page is
                 // "..." plus 249 characters plus "...". The remaining 99 get a "..." prefix and
                 // become the last page, 102 characters long.
-                if (message.Message.Length > 256)
+                if (message.Message.Length > 255)
                 {
-                    while (message.Message.Length > 256)
+                    while (message.Message.Length > (newMessageCircle ? 255 : 252))
                     {
                         StringBuilder sb = new StringBuilder();
                         sb.Append(newMessageCircle ? "" : "...");
@@ -313,9 +313,10 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
                             Message = sb.ToString(),
                             Title = message.Title
                         });
-                        // When less than 256 remains, the leading "..." is added here and the loop
-                        // ends. The rest then goes out as the original notice with its own button.
-                        if (message.Message.Length < 256)
+                        // When at most 252 remain, the leading "..." is added here, which keeps the
+                        // last page within 255, and the loop ends. The rest then goes out as the
+                        // original notice with its own button.
+                        if (message.Message.Length <= 252)
                         {
                             message.Message = "..." + message.Message;
                             newMessageCircle = true;
