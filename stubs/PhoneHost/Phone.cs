@@ -34,6 +34,7 @@ namespace WOTAssistant.Stubs.PhoneHost
   deactivate                    leave the app (opening the browser leaves it too)
   activate dormant|tombstoned   come back to it, kept in memory or started afresh from its saved state
   answer [<n>]                  pick button n of the open message box; no n dismisses it
+  put <name> <file>             copy a file of this machine into the app's isolated storage
   wait                          wait until background work is done
   quit                          close the app";
 
@@ -147,6 +148,9 @@ namespace WOTAssistant.Stubs.PhoneHost
 
                         Guide.AnswerMessageBox(button);
                         break;
+                    case "put":
+                        Put(words[1], words[2]);
+                        break;
                     case "wait":
                         break;
                     case "quit":
@@ -164,6 +168,17 @@ namespace WOTAssistant.Stubs.PhoneHost
             WaitForIdle();
             Print();
             return true;
+        }
+
+        /// <summary>Copies a file of this machine into the app's isolated storage, as the phone's storage tools do.</summary>
+        private static void Put(string name, string path)
+        {
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFileStream file = store.CreateFile(name))
+            using (FileStream source = File.OpenRead(path))
+            {
+                source.CopyTo(file);
+            }
         }
 
         /// <summary>Closes the app, as the back button on its first page does.</summary>

@@ -223,7 +223,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         {
             StopBusiness(false);
 
-            Event.Publish(new SocialNetworkPostFailureMessage() {FailureMessage = SocialNetworkPostFailureMessageType.LoginFailed});
+            Event.Publish(new SocialNetworkPostFailureMessage() {SocialNetwork = Type, FailureMessage = SocialNetworkPostFailureMessageType.LoginFailed});
             this.NavigateOnUIThread<SharingOptionsPageViewModel>(() => new Caliburn.Micro.UriBuilder<SharingOptionsPageViewModel>());
         }
 

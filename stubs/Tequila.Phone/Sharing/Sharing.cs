@@ -12,11 +12,15 @@ using Tequila.Phone.Sharing.Twitter;
 
 namespace Tequila.Phone.Sharing
 {
+    /// <summary>
+    /// The default value is one the sign-in page is never set to, since that page sets up its service
+    /// only when the type changes.
+    /// </summary>
     public enum SocialNetworkType
     {
-        Facebook,
-        Twitter,
         Twitpic,
+        Twitter,
+        Facebook,
         RenRen
     }
 
@@ -155,8 +159,16 @@ namespace Tequila.Phone.Sharing
 
             public long CurrentUserId { get; set; }
 
+            /// <summary>Signed in already for the current user: the login succeeds at once; else the login is ready.</summary>
             public void Init()
             {
+                if (IsAuthenticated())
+                {
+                    Console.WriteLine("[{0}] signed in already", _displayName);
+                    Raise(LoginSuccess);
+                    return;
+                }
+
                 Raise(InitSuccess);
             }
 
