@@ -4,7 +4,7 @@
 // bootstrapper's GetInstance (by its type, else by its I... interface), with the query values set on its
 // properties. A new page deactivates the previous one and activates its view model, whose view then
 // counts as loaded and ready; going back deactivates (closes) the current one and activates the
-// previous one again, kept as it was.
+// previous one again, kept as it was (or made again, with a new view, after a tombstone).
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
@@ -40,6 +40,8 @@ namespace Caliburn.Micro
         private const string ViewExtension = ".xaml";
 
         private readonly Frame _frame;
+        // Going back shows the page kept in the journal; only one made again (after a tombstone) has a new view.
+        private readonly HashSet<Screen> _shown = new HashSet<Screen>();
         private IScreen _active;
 
         public FrameAdapter(Frame frame)
@@ -168,7 +170,7 @@ namespace Caliburn.Micro
 
             _active.Activate();
             var screen = _active as Screen;
-            if (!back && screen != null)
+            if (screen != null && (_shown.Add(screen) || !back))
             {
                 screen.ViewLoadedAndReady(new object());
             }

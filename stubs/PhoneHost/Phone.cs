@@ -278,7 +278,8 @@ namespace WOTAssistant.Stubs.PhoneHost
 
         /// <summary>
         /// Dormant, the app is still in memory. Tombstoned, the phone keeps only the serialized state
-        /// and the pages' addresses: a new app starts with them and reopens the last page.
+        /// and the pages' addresses: a new app starts with them and reopens the last page, and the
+        /// pages behind it when the user goes back.
         /// </summary>
         private void Activate(bool tombstoned)
         {
@@ -296,11 +297,13 @@ namespace WOTAssistant.Stubs.PhoneHost
 
             IDictionary<string, object> state = SerializedCopy(PhoneApplicationService.Current.State);
             Uri page = Frame.CurrentSource;
+            List<Uri> backStack = Frame.BackStack.Select(e => e.Source).Reverse().ToList();
             OnUIThread(() =>
                 {
                     Watch(new PhoneApplicationService(StartupMode.Activate, state));
                     CreateApp();
                     PhoneApplicationService.Current.RaiseActivated(false);
+                    Frame.RestoreBackStack(backStack);
                     Frame.Navigate(page);
                 });
         }

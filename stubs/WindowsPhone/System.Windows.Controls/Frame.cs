@@ -93,6 +93,15 @@ namespace System.Windows.Controls
             }
         }
 
+        /// <summary>
+        /// The phone puts back the journal of a tombstoned app, oldest page first: its pages are made
+        /// again when the user goes back to them.
+        /// </summary>
+        public void RestoreBackStack(IEnumerable<Uri> sources)
+        {
+            _backStack.AddRange(sources.Select(source => new JournalEntry(source, null)));
+        }
+
         public void GoBack()
         {
             if (!CanGoBack)
@@ -113,7 +122,7 @@ namespace System.Windows.Controls
                 if (RaiseNavigating(entry.Source, NavigationMode.Back))
                 {
                     _backStack.RemoveAt(_backStack.Count - 1);
-                    Show(entry.Source, entry.Content, NavigationMode.Back);
+                    Show(entry.Source, entry.Content ?? ContentLoader(entry.Source), NavigationMode.Back);
                 }
             }
             finally
