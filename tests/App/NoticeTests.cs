@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Threading;
 using Caliburn.Micro;
 using Dravaza.WOTAssistant.Application.Infrastructure;
 using Dravaza.WOTAssistant.Application.Messages;
@@ -39,13 +40,16 @@ namespace WOTAssistant.Tests.App
         {
             IsolatedStorageSettings.ApplicationSettings.Remove("last_message_eu_id");
             var events = new PublishedNotices();
+            var session = new ShowNotifyMessageSession();
             var service = new NotifyMessagesService(null, new RemoteDataServerProxy(null, new DebugNetworkManager()), events,
-                new IsolatedStorageRepositoryFactory(null), new ShowNotifyMessageSession());
+                new IsolatedStorageRepositoryFactory(null), session);
 
             service.GetNotifyMessages(DataServerClusterType.Eu);
             var pages = new List<string>();
             string page;
             Assert.True(events.Pages.TryTake(out page, TimeSpan.FromSeconds(10)));
+            // The first page leaves the session once its publication has returned.
+            SpinWait.SpinUntil(() => session.NotifyMessages.Count == 2, TimeSpan.FromSeconds(10));
             do
             {
                 pages.Add(page);
