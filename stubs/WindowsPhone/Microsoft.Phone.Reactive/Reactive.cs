@@ -100,7 +100,7 @@ namespace Microsoft.Phone.Reactive
                     {
                         try
                         {
-                            Run(action);
+                            Application.Run(action);
                         }
                         finally
                         {
@@ -113,22 +113,6 @@ namespace Microsoft.Phone.Reactive
                         scheduled.Dispose();
                         finish();
                     });
-            }
-
-            private static void Run(Action action)
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    Application application = Application.Current;
-                    if (application == null || !application.RaiseUnhandledException(e))
-                    {
-                        throw;
-                    }
-                }
             }
         }
     }

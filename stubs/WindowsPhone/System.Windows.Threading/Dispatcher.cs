@@ -60,15 +60,7 @@ namespace System.Windows.Threading
             {
                 try
                 {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    Application application = Application.Current;
-                    if (application == null || !application.RaiseUnhandledException(e))
-                    {
-                        throw;
-                    }
+                    Application.Run(action);
                 }
                 finally
                 {

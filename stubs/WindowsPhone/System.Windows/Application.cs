@@ -103,6 +103,26 @@ namespace System.Windows
             }
         }
 
+        /// <summary>
+        /// Runs the action; an exception it throws goes to UnhandledException, and one left unhandled
+        /// is thrown on, as it ends the app on the phone.
+        /// </summary>
+        internal static void Run(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Application application = Current;
+                if (application == null || !application.RaiseUnhandledException(e))
+                {
+                    throw;
+                }
+            }
+        }
+
         /// <summary>Raises UnhandledException; true when a handler marked the exception handled.</summary>
         public bool RaiseUnhandledException(Exception exception)
         {
