@@ -24,6 +24,13 @@ namespace WOTAssistant.Tests.App
             Assert.Equal("960", battles.LeftValue);
             Assert.Equal("660", battles.RightValue);
             Assert.True(battles.IsLeftValueBetter);
+
+            Run("back", "back", "back", "back", "tap NavigateToExit");
+            LogIn("joe@example.com", "sherman4", "Us");
+            Run("tap NavigateToCompare");
+            var next = Assert.IsType<Comparision.ProfilePageViewModel>(Phone.Page);
+            Assert.Equal("JoeTanker", next.FirstNickname);
+            Assert.Equal("970", next.GeneralStatistics.GeneralSummary.BattlesCount.LeftValue);
         }
     }
 }

@@ -400,6 +400,14 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
             {
                 publicUserInfoStatCache.Clear();
             }
+
+            //Comparision
+            var comparisionSession = GetInstance(typeof(ComparisionSession), null) as ComparisionSession;
+            if (comparisionSession != null)
+            {
+                comparisionSession.FirstAccountId = 0;
+                comparisionSession.SecondAccountId = 0;
+            }
         }
         #endregion
 
