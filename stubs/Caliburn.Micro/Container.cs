@@ -179,7 +179,7 @@ namespace Caliburn.Micro
             RegisterInstance(typeof(INavigationService), null, new FrameAdapter(_rootFrame));
             RegisterInstance(typeof(IPhoneService), null, phoneService);
             Singleton<IEventAggregator, EventAggregator>();
-            StorageCoordinator.Start(this, phoneService, phoneApplicationService, IoC.AppAssembly);
+            StorageCoordinator.Start(this, phoneService, phoneApplicationService, _rootFrame, IoC.AppAssembly);
         }
     }
 

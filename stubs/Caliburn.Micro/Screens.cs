@@ -107,6 +107,12 @@ namespace Caliburn.Micro
 
         public event EventHandler<DeactivationEventArgs> Deactivated;
 
+        /// <summary>Raised when the screen starts to activate, before its own activation code (for the storage handlers).</summary>
+        internal event EventHandler<ActivationEventArgs> Activating;
+
+        /// <summary>Closed by its last deactivation: the page was left for good.</summary>
+        internal bool IsClosed { get; private set; }
+
         public void Activate()
         {
             if (IsActive)
@@ -114,6 +120,13 @@ namespace Caliburn.Micro
                 return;
             }
 
+            EventHandler<ActivationEventArgs> activating = Activating;
+            if (activating != null)
+            {
+                activating(this, new ActivationEventArgs());
+            }
+
+            IsClosed = false;
             if (!_isInitialized)
             {
                 _isInitialized = true;
@@ -137,6 +150,7 @@ namespace Caliburn.Micro
             }
 
             IsActive = false;
+            IsClosed = close;
             OnDeactivate(close);
             EventHandler<DeactivationEventArgs> handler = Deactivated;
             if (handler != null)

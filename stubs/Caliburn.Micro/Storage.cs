@@ -1,14 +1,19 @@
 // Stand-in for the WP7-era Caliburn.Micro storage handlers, which keep chosen properties of the objects
 // the container makes across a deactivation (dormant or tombstoned). The app's StorageHandler<T>
-// subclasses are found in the app assembly and made by the container; when the container makes (or
-// first hands out) an object assignable to a handler's T, Restore puts the stored values back (a
-// RestoreAfterActivation property when the screen is next activated); when the phone deactivates the
-// app, Save stores them. Values live in the phone state under "T name:Id value:property name".
+// subclasses are found in the app assembly and made by the container. When the phone deactivates the
+// app, Save stores the values of the objects assignable to a handler's T that the container made (or
+// first handed out), pages left by Back aside. Only in a run started from a tombstone does Restore put
+// them back, into the objects made again for them: the shared objects, the page that was showing and
+// the pages that Back makes again from the journal; pages opened later start from their navigation. A
+// RestoreAfterActivation property goes back as the screen starts to activate, before its own code.
+// Values live in the phone state under "T name:Id value:property name".
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Windows.Controls;
+using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
 
 namespace Caliburn.Micro
@@ -83,16 +88,16 @@ namespace Caliburn.Micro
                     continue;
                 }
 
-                var screen = instance as IScreen;
+                var screen = instance as Screen;
                 if (property.RestoreAfterActivationSet && screen != null)
                 {
                     EventHandler<ActivationEventArgs> restore = null;
                     restore = (sender, e) =>
                         {
-                            screen.Activated -= restore;
+                            screen.Activating -= restore;
                             property.Info.SetValue(instance, value);
                         };
-                    screen.Activated += restore;
+                    screen.Activating += restore;
                 }
                 else
                 {
@@ -151,14 +156,17 @@ namespace Caliburn.Micro
     {
         private readonly List<IStorageHandler> _handlers = new List<IStorageHandler>();
         private readonly List<KeyValuePair<IStorageHandler, object>> _tracked = new List<KeyValuePair<IStorageHandler, object>>();
+        private bool _tombstoned;
+        private bool _firstPageMade;
+        private bool _restorePage;
 
         private StorageCoordinator()
         {
         }
 
-        public static void Start(SimpleContainer container, IPhoneService phoneService, PhoneApplicationService phoneApplicationService, Assembly appAssembly)
+        public static void Start(SimpleContainer container, IPhoneService phoneService, PhoneApplicationService phoneApplicationService, Frame rootFrame, Assembly appAssembly)
         {
-            var coordinator = new StorageCoordinator();
+            var coordinator = new StorageCoordinator { _tombstoned = phoneService.StartupMode == StartupMode.Activate };
             if (appAssembly != null)
             {
                 foreach (Type type in appAssembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract && IsStorageHandler(t)))
@@ -172,6 +180,14 @@ namespace Caliburn.Micro
 
             container.InstanceCreated += coordinator.OnInstanceCreated;
             phoneApplicationService.Deactivated += coordinator.OnDeactivated;
+            rootFrame.Navigating += coordinator.OnNavigating;
+        }
+
+        /// <summary>After a tombstone the first page made is the one that was showing; Back makes only journal pages.</summary>
+        private void OnNavigating(object sender, NavigatingCancelEventArgs e)
+        {
+            _restorePage = _tombstoned && (!_firstPageMade || e.NavigationMode == NavigationMode.Back);
+            _firstPageMade = true;
         }
 
         private static bool IsStorageHandler(Type type)
@@ -196,11 +212,14 @@ namespace Caliburn.Micro
                     _tracked.Add(new KeyValuePair<IStorageHandler, object>(handler, instance));
                 }
 
-                handler.Restore(instance, StorageMode.Temporary);
+                if (_tombstoned && (_restorePage || !(instance is IScreen)))
+                {
+                    handler.Restore(instance, StorageMode.Temporary);
+                }
             }
         }
 
-        /// <summary>Saves every tracked instance, oldest first, so the newest of a kind wins a shared key.</summary>
+        /// <summary>Saves every tracked instance but closed pages, oldest first, so the newest of a kind wins a shared key.</summary>
         private void OnDeactivated(object sender, DeactivatedEventArgs e)
         {
             List<KeyValuePair<IStorageHandler, object>> tracked;
@@ -209,7 +228,7 @@ namespace Caliburn.Micro
                 tracked = _tracked.ToList();
             }
 
-            foreach (KeyValuePair<IStorageHandler, object> pair in tracked)
+            foreach (KeyValuePair<IStorageHandler, object> pair in tracked.Where(p => !(p.Value is Screen && ((Screen)p.Value).IsClosed)))
             {
                 pair.Key.Save(pair.Value, StorageMode.Temporary);
             }

@@ -9,7 +9,7 @@ namespace WOTAssistant.Tests.App
     public class NewsTests : PhoneTestsBase
     {
         [Fact]
-        public void TheNewsListOpensAnArticleMovesToTheNextAndKeepsTheReadMarksAfterARestart()
+        public void TheNewsListOpensAnArticleMovesToTheNextKeepsTheReadMarksAfterARestartAndOpensTheTappedArticleAfterTheBrowser()
         {
             Start();
             LogIn("ivan@example.com", "tiger1", "Ru");
@@ -31,6 +31,10 @@ namespace WOTAssistant.Tests.App
             LogIn("ivan@example.com", "tiger1", "Ru");
             Run("tap NavigateToNews");
             Assert.Equal(new[] { false, true, true }, Assert.IsType<NewsPageViewModel>(Phone.Page).WotNews.Select(n => n.IsRead));
+
+            Run("set CurrentItem WotNews[1]", "tap NavigateToNewsItem", "tap NewsBrowserNavigating http://example.com/", "activate dormant", "back");
+            Run("set CurrentItem WotNews[0]", "tap NavigateToNewsItem");
+            Assert.Equal("Clan tournament", Assert.IsType<NewsItemPageViewModel>(Phone.Page).CurrentItem.Title);
         }
 
         [Fact]

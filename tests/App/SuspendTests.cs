@@ -7,7 +7,7 @@ namespace WOTAssistant.Tests.App
     public class SuspendTests : PhoneTestsBase
     {
         [Fact]
-        public void AfterATombstoneTheProfileComesBackWithItsNumbersAndBackShowsTheSearch()
+        public void AfterATombstoneTheProfileComesBackWithItsNumbersBackShowsTheSearchAndAnArticleStaysTheSteppedToOne()
         {
             Start();
             LogIn("ivan@example.com", "tiger1", "Ru");
@@ -26,6 +26,9 @@ namespace WOTAssistant.Tests.App
             var search = Assert.IsType<SearchUsersPageViewModel>(Phone.Page);
             Assert.Equal("tanker", search.QueryText);
             Assert.Equal(3, search.Users.Count);
+
+            Run("back", "back", "tap NavigateToNews", "set CurrentItem WotNews[0]", "tap NavigateToNewsItem", "tap GoToNextNewsItem", "deactivate", "activate tombstoned");
+            Assert.Equal("Medium tanks cost less", Assert.IsType<NewsItemPageViewModel>(Phone.Page).CurrentItem.Title);
         }
     }
 }
