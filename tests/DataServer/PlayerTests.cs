@@ -67,7 +67,7 @@ namespace WOTAssistant.Tests.DataServer
             Assert.True(ivan.IsPremium);
             Assert.False(ivan.IsBanned);
 
-            var boris = PrivateInfo(LogIn(DataServerClusterType.Ru, "boris@example.com", "maus3")).Data;
+            var boris = PrivateInfo(LogIn(DataServerClusterType.Ru, "boris@example.com", "maus34")).Data;
             Assert.Equal(150000, boris.Credits);
             Assert.False(boris.IsPremium);
             Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1924992000).LocalDateTime, boris.BanExpiresOn);
