@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Dravaza.WOTAssistant.Domain;
 using Dravaza.WOTAssistant.Domain.Authentication;
@@ -371,7 +372,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity.Domain
                     Hits = new SummaryEntry
                     {
                         IsPercentValueContainer = true,
-                        PercentValue = Convert.ToDouble(battles.HitsPercentageValue.Replace("%", string.Empty).Trim()) / 100,
+                        PercentValue = Convert.ToDouble(battles.HitsPercentageValue.Replace("%", string.Empty).Trim(), CultureInfo.InvariantCulture) / 100,
                     }
                 };
             }

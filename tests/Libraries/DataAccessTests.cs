@@ -38,7 +38,7 @@ namespace WOTAssistant.Tests.Libraries
         }
 
         [Fact]
-        public void RepositorySavedOnDisposeIsReadBackByANewInstance()
+        public void RepositorySavedOnDisposeIsReadBackByANewInstanceAndRemovesABatchOfEqualCopies()
         {
             var factory = new IsolatedStorageRepositoryFactory(null);
             using (var repository = factory.CreateRepository<StoredNote, StoredNoteComparer>())
@@ -52,6 +52,12 @@ namespace WOTAssistant.Tests.Libraries
             using (var repository = factory.CreateRepository<StoredNote, StoredNoteComparer>())
             {
                 Assert.Equal(new[] { "two", "uno" }, repository.OrderBy(n => n.Text).Select(n => n.Text));
+                repository.Remove(new[] { new StoredNote { Id = 2, Text = "two" } });
+            }
+
+            using (var repository = factory.CreateRepository<StoredNote, StoredNoteComparer>())
+            {
+                Assert.Equal(new[] { "uno" }, repository.Select(n => n.Text));
             }
         }
 

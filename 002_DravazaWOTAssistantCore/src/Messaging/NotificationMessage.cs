@@ -43,6 +43,6 @@ namespace Dravaza.WOTAssistant.Core.Messaging
         Info,
         Request,
         Warn,
-        Error
+        Error = 4
     }
 }

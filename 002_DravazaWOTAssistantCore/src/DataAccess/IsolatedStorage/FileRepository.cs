@@ -62,11 +62,11 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
             }
             catch (Exception)
             {
-                // On failure the partial copy is disposed, but the disposed stream is still
-                // returned.
+                // On failure the partial copy is disposed and null is returned.
                 if (stream != null)
                 {
                     stream.Dispose();
+                    stream = null;
                 }
             }
 

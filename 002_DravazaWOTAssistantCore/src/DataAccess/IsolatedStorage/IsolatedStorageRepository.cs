@@ -56,6 +56,8 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
         public void SaveRange(IEnumerable<T> entities)
         {
             List<T> ents = entities.ToList();
+            // Of entities sharing a key within the batch only the last is kept, as with one Save each.
+            ents = ents.Where((ent, i) => !ents.Skip(i + 1).Any(e => _equalityComparer.EqualsByKey(ent, e))).ToList();
             // This pass only evaluates Contains and discards the result, so SaveRange adds every
             // entity even if an equal one is already stored.
             ents.ForEach(ent => _set.Contains(ent, _equalityComparer));
@@ -69,8 +71,6 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
                                  }
                              });
 
-            // Entities sharing a key within the same batch are all added, because removal only
-            // checks the set as it was before AddRange.
             _set.AddRange(ents);
             _haveChanges = true;
         }
@@ -79,9 +79,9 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
         {
             foreach (T entity in entities)
             {
-                // Removal here uses the list's default equality, not the comparer, yet the set is
-                // marked changed even when nothing matched.
-                _set.Remove(entity);
+                // Removal matches by the comparer, as Remove(T) does; the set is marked changed even
+                // when nothing matched.
+                _set.Remove(_set.Where(e => _equalityComparer.Equals(e, entity)).FirstOrDefault());
                 _haveChanges = true;
             }
         }
