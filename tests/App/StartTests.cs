@@ -15,6 +15,11 @@ namespace WOTAssistant.Tests.App
             Assert.True(login.IsActive);
             Assert.Equal(new[] { DataServerClusterType.Us, DataServerClusterType.Ru, DataServerClusterType.Eu }, login.SupportedClusters);
             Assert.Equal("1.0", login.ApplicationConfiguration.CurrentApplicationVersion);
+            Assert.Equal(DataServerClusterType.Ru, login.CurrentCluster);
+            Assert.True(login.AreUserCredentialsEmpty);
+
+            Run("set CurrentCluster Us");
+            Assert.Contains("/premium/na/", login.ApplicationConfiguration.RegistrationUrl);
         }
     }
 }

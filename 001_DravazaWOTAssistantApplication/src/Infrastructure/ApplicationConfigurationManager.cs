@@ -25,8 +25,8 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
         #region Private Static Properties
 
         /// <summary>
-        /// The {0} slot takes the lower-cased enum member name, so renaming a DataServerClusterType
-        /// member changes the registration link.
+        /// The {0} slot takes the lower-cased enum member name ("na" for Us), so renaming a
+        /// DataServerClusterType member changes the registration link.
         /// </summary>
         private const string RegistrationUriTemplate = "http://registration.game-portal.example/register/premium/{0}/?code=REGISTRATION_CODE_PLACEHOLDER";
 
@@ -141,8 +141,9 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
             try
             {
                 ValidateSupport(dataServerClusterType);
-                // The lower-cased enum name is the region code, e.g. "eu" for Eu.
-                RegistrationUrl = string.Format(RegistrationUriTemplate, Enum.GetName(typeof (DataServerClusterType), dataServerClusterType).ToLowerInvariant());
+                // The lower-cased enum name is the region code, e.g. "eu" for Eu; Us is "na", as in
+                // the maps above.
+                RegistrationUrl = string.Format(RegistrationUriTemplate, dataServerClusterType == DataServerClusterType.Us ? "na" : Enum.GetName(typeof (DataServerClusterType), dataServerClusterType).ToLowerInvariant());
                 ForgotPasswordUrl = ForgotPasswordUriMap[dataServerClusterType];
                 SiteUrl = SiteUriMap[dataServerClusterType];
                 LicenseAgreementUrl = LicenseAgreementUriMap[dataServerClusterType];

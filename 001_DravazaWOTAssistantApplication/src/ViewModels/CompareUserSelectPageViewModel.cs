@@ -20,8 +20,8 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         readonly IObservableCollection<IMemberViewModel> _favouriteUsers = new BindableCollection<IMemberViewModel>();
         readonly IObservableCollection<IMemberViewModel> _historyUsers = new BindableCollection<IMemberViewModel>();
         /// <summary>
-        /// Not readonly: OnActivate swaps in a new collection, which a view already bound to the
-        /// old instance will not see without a change notification for LoggedUser.
+        /// Not readonly: OnActivate swaps in a new collection and raises a change notification for
+        /// LoggedUser, so a view already bound to the old instance binds the new one.
         /// </summary>
         private IObservableCollection<IMemberViewModel> _loggedUser = new BindableCollection<IMemberViewModel>();
         readonly IUserSearchHistoryFacade _searchHistoryFacade;
@@ -117,6 +117,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                     // is still held in the collection.
                     user.Update(member, false);
                     _loggedUser = new BindableCollection<IMemberViewModel> { user };
+                    NotifyOfPropertyChange(() => LoggedUser);
                 }
             }
             {

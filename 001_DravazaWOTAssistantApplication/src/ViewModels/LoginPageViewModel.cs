@@ -276,7 +276,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
                 this.UserName = string.Empty;
                 this.UserPassword = string.Empty;
-                this.CurrentCluster = DataServerClusterType.Us;
+                this.CurrentCluster = DefaultCluster;
                 this.ShouldRememberUser = false;
             }
         }

@@ -151,8 +151,6 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 			_newsService.LoadNewsItemContentFailed -= LoadNewsItemContentFailed;
 			_newsService.LoadNewsItemContentCompleted -= LoadNewsItemContentCompleted;
 
-			IsAvailable = false;
-
 			if (_newsRepository != null)
 			{
 				_newsRepository.Dispose();
@@ -167,9 +165,9 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
 			// Always passes true, whatever close value was received.
 			base.OnDeactivate( true );
-			// Runs after IsAvailable is cleared, and the CurrentItem setter sets IsAvailable back
-			// to true.
+			// The CurrentItem setter sets IsAvailable to true, so it is cleared after it.
 			CurrentItem = null;
+			IsAvailable = false;
 		}
 
 		protected override void OnActivated( ActivationEventArgs e )

@@ -21,7 +21,7 @@ namespace Dravaza.WOTAssistant.Application.Views.Converters
 		{
 			// Compares by reference, which works only because both brushes are shared static
 			// instances.
-			return value == UnreadColor;
+			return value == ReadColor;
 		}
 	}
 }
