@@ -71,17 +71,20 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
 				_socialNetworkType = value; 
 				
-				// The factory may hand back a service that is already wired up, so handlers are
-				// removed before being added; otherwise each event would run twice. Setting the
+				// The handlers are removed from the previous service before the new one is wired
+				// up, so a service of another network no longer reaches this page. Setting the
 				// same type returns above and never rewires.
-				_shareService = _shareServiceFactory.GetShareService(Type);
+				if (_shareService != null)
+				{
+					_shareService.LoginSuccess -= ShareServiceLoginSuccess;
+					_shareService.LoginError -= ShareServiceLoginError;
+				    _shareService.InitError -= ShareServiceInitError;
+				    _shareService.InitSuccess -= ShareServiceInitSuccess;
+				    _shareService.PostSuccess -= ShareServicePostSuccess;
+					_shareService.ConnectionError -= ShareServiceConnectionError;
+				}
 
-				_shareService.LoginSuccess -= ShareServiceLoginSuccess;
-				_shareService.LoginError -= ShareServiceLoginError;
-			    _shareService.InitError -= ShareServiceInitError;
-			    _shareService.InitSuccess -= ShareServiceInitSuccess;
-			    _shareService.PostSuccess -= ShareServicePostSuccess;
-				_shareService.ConnectionError -= ShareServiceConnectionError;
+				_shareService = _shareServiceFactory.GetShareService(Type);
 
 				_shareService.LoginSuccess += ShareServiceLoginSuccess;
                 _shareService.LoginError += ShareServiceLoginError;

@@ -242,19 +242,18 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                                                  switch (this.ComparisionType)
                                                  {
                                                      case ComparisionSelectionType.First:
-                                                         // These cases read CurrentUser again instead of the
-                                                         // captured vm, so they rely on the selection not
-                                                         // changing in between.
-                                                         this._comparisionSession.FirstAccountId = this.CurrentUser.AccountId;
+                                                         // These cases read the captured vm, so a selection
+                                                         // changed in between does not count.
+                                                         this._comparisionSession.FirstAccountId = vm.AccountId;
                                                          break;
                                                      case ComparisionSelectionType.Second:
-                                                         this._comparisionSession.SecondAccountId = this.CurrentUser.AccountId;
+                                                         this._comparisionSession.SecondAccountId = vm.AccountId;
                                                          break;
                                                      case ComparisionSelectionType.Profile:
                                                          // BothSelection pairs the profile the comparison
                                                          // started from with the newly picked player.
                                                          this._comparisionSession.FirstAccountId = this.CompareUserIdFromProfile;
-                                                         this._comparisionSession.SecondAccountId = this.CurrentUser.AccountId;
+                                                         this._comparisionSession.SecondAccountId = vm.AccountId;
                                                          break;
                                                      default:
                                                          // An unexpected type throws, but finally still
