@@ -122,10 +122,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
             }
             set
             {
-                // Unlike the other setters, this one stores null as given. HitsValue is then
-                // dereferenced by ReinitializeCurrent, ReinitializeStatistics, Clear and
-                // ClearStatistics.
-                this._hitsValue = value;
+                this._hitsValue = value ?? new StatisticsItemViewModel(_hasStatistics);
                 NotifyOfPropertyChange(() => HitsValue);
             }
         }

@@ -476,11 +476,17 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
                     // data is cancelled first.
                     DisposeScheduledUpdateTask();
 
-                    _scheduledUpdateTask =
+                    IDisposable scheduledUpdateTask = null;
+                    _scheduledUpdateTask = scheduledUpdateTask =
                         Scheduler.NewThread.Schedule(() =>
                             {
                                 this.UpdateCurrent(info);
-                                this.DisposeScheduledUpdateTask();
+                                // The field is released only while it still holds this task, so a
+                                // newer update scheduled meanwhile is not cancelled.
+                                if (_scheduledUpdateTask == scheduledUpdateTask)
+                                {
+                                    this.DisposeScheduledUpdateTask();
+                                }
                             });
 
                 }, message);
@@ -493,7 +499,8 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 
                     // Busy is started and stopped here only if nobody else holds it, so this
                     // handler does not end a busy state begun by UpdateCurrent. On the applied
-                    // path, though, StopBusiness is called unconditionally once the update runs.
+                    // path, though, StopBusiness is called unconditionally once the update runs,
+                    // and so it is when the reply has no data for the selected period.
                     var isBusy = IsBusy;
 
                     if (!isBusy)
@@ -543,22 +550,23 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 
                     if (data == null)
                     {
-                        if (!isBusy)
-                        {
-                            StopBusiness(true);
-                        }
+                        StopBusiness(true);
 
                         return;
                     }
 
                     DisposeScheduledUpdateStatisticsTask();
 
-                    _scheduledUpdateStatisticsTask =
+                    IDisposable scheduledUpdateStatisticsTask = null;
+                    _scheduledUpdateStatisticsTask = scheduledUpdateStatisticsTask =
                         Scheduler.NewThread.Schedule(() =>
                             {
                                 this.UpdateStatistics(data);
                                 StopBusiness(true);
-                                this.DisposeScheduledUpdateStatisticsTask();
+                                if (_scheduledUpdateStatisticsTask == scheduledUpdateStatisticsTask)
+                                {
+                                    this.DisposeScheduledUpdateStatisticsTask();
+                                }
                             });
                 }, message);
         }
@@ -589,11 +597,15 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 
                                    // Unlike the other handlers, a still-pending earlier refresh is
                                    // not cancelled before this one is scheduled.
-                                   _scheduledRefreshPrivateAccountInfoTask =
+                                   IDisposable scheduledRefreshPrivateAccountInfoTask = null;
+                                   _scheduledRefreshPrivateAccountInfoTask = scheduledRefreshPrivateAccountInfoTask =
                                        Scheduler.NewThread.Schedule(() =>
                                            {
                                                this.PrivateAccountInfo.Update(info);
-                                               this.DisposeScheduledRefreshPrivateAccountInfoTask();
+                                               if (_scheduledRefreshPrivateAccountInfoTask == scheduledRefreshPrivateAccountInfoTask)
+                                               {
+                                                   this.DisposeScheduledRefreshPrivateAccountInfoTask();
+                                               }
 
                                                if (!wasBusy)
                                                {
@@ -712,11 +724,15 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
             if (!this.IsUserPublicInfoStatisticsAvailable || !_profileLoaded)
                 return;
 
-            _scheduledReloadStatisticsTask =
+            IDisposable scheduledReloadStatisticsTask = null;
+            _scheduledReloadStatisticsTask = scheduledReloadStatisticsTask =
                 Scheduler.NewThread.Schedule(() =>
                 {
                     this._userManagementFacade.LoadUserPeriodStatisticsAsync(UserAccountId);
-                    this.DisposeScheduledReloadStatisticsTask();
+                    if (_scheduledReloadStatisticsTask == scheduledReloadStatisticsTask)
+                    {
+                        this.DisposeScheduledReloadStatisticsTask();
+                    }
                 });
         }
 

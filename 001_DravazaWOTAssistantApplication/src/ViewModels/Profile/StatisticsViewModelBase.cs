@@ -35,6 +35,12 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 
             Current = current;
             ReinitializeCurrent();
+
+            // Statistics stored before are compared again with the new Current.
+            if (Statistics != null)
+            {
+                ReinitializeStatistics();
+            }
         }
 
         /// <summary>

@@ -170,12 +170,15 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision
                 PrepareData();
 
                 // The field is cleared after the work finishes so the next view-ready can schedule
-                // a fresh load.
-                if (_scheduledTask != null)
+                // a fresh load; on the UI thread, so only after the schedule call above stored it.
+                Execute.OnUIThread(() =>
                 {
-                    _scheduledTask.Dispose();
-                    _scheduledTask = null;
-                }
+                    if (_scheduledTask != null)
+                    {
+                        _scheduledTask.Dispose();
+                        _scheduledTask = null;
+                    }
+                });
 
                 StopBusiness(true);
             });
