@@ -66,6 +66,11 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
         private IDisposable _authenticationSuccess;
 
         /// <summary>
+        /// the disposable of authentication canceled observable
+        /// </summary>
+        private IDisposable _authenticationCanceled;
+
+        /// <summary>
         /// the disposable of authentication failure observable
         /// </summary>
         private IDisposable _authenticationFailure;
@@ -297,7 +302,7 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
         private void InitializeAuthenticationObservation()
         {
             // observable authentication canceled stream events          
-            this._authenticationSuccess = Observable.FromEvent<EventArgs<Credentials>>(
+            this._authenticationCanceled = Observable.FromEvent<EventArgs<Credentials>>(
               h => this._authenticationService.AuthenticationCanceled += h,
               h => this._authenticationService.AuthenticationCanceled -= h).Subscribe(
               evt =>
@@ -394,7 +399,7 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
             this._loadUserPeriodStatisticsFailure = Observable.FromEvent<ServiceErrorEventArgs>(
                 h => this._userStatisticsService.GetUserPeriodStatisticsFailed += h,
                 h => this._userStatisticsService.GetUserPeriodStatisticsFailed -= h).Subscribe(
-                data => this.OnLoadUserPeriodStatisticsFailed(null),
+                data => this.OnLoadUserPeriodStatisticsFailed(data.EventArgs.Error),
                 this.OnLoadUserPeriodStatisticsFailed);
         }
         #endregion
@@ -711,6 +716,18 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
             // a day.
             if (this.IsAuthenticatedUserAccountId(accountId))
             {
+                // Timers left from an account signed in before are stopped before they are
+                // replaced.
+                if (this._privateAccountInfoReloadTask != null)
+                {
+                    this._privateAccountInfoReloadTask.Dispose();
+                }
+
+                if (this._publicInfoStatisticsReloadTask != null)
+                {
+                    this._publicInfoStatisticsReloadTask.Dispose();
+                }
+
                 // user private info reload task
                 this._privateAccountInfoReloadTask = new RepeatableTask(
                     this._userAccountInfoTimeSpan,
@@ -836,6 +853,13 @@ namespace Dravaza.WOTAssistant.Application.Facades.Impl
                     this._authenticationSuccess.Dispose();
 
                     this._authenticationSuccess = null;
+                }
+
+                if (this._authenticationCanceled != null)
+                {
+                    this._authenticationCanceled.Dispose();
+
+                    this._authenticationCanceled = null;
                 }
 
                 if (this._authenticationFailure != null)
