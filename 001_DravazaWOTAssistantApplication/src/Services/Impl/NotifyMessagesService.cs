@@ -119,9 +119,9 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
                                                    messages = SetMessagesIds(messages, GetLastMessagesId(req.Cluster));
 
                                                    // Storage and the saved id are only touched when the
-                                                   // server returned notices, so an empty reply keeps
-                                                   // the previous last id.
-                                                   if (resp.Data.Messages.ToList().Count != 0)
+                                                   // server returned notices, so an empty or missing list
+                                                   // keeps the previous last id.
+                                                   if (resp.Data.Messages != null && resp.Data.Messages.ToList().Count != 0)
                                                    {
                                                        using (var repository = CreateRepository())
                                                        {

@@ -181,12 +181,12 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
             }
 
             // A percentage rating's value is in percent units, e.g. 52.3 against 51.8 gives 0.5,
-            // which is divided by 100 for the string formatter. The type, however, is taken from
-            // the undivided delta.
+            // which is divided by 100 for the string formatter and for the type, so both take the
+            // same threshold.
             var delta = current.Value - statistics.Value;
             if (current.IsPercentage)
             {
-                vm.StatisticsValueType = GetPercentageValueType(delta);
+                vm.StatisticsValueType = GetValueType(delta/100d);
                 vm.StatisticsValue = GetSimplePercentageSignedValueString(delta/100d);
             }
             else
