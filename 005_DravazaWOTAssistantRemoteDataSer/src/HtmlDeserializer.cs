@@ -54,7 +54,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 					if (replaced.Success)
 					{
 						var replacedString = replaced.ToString(); 
-						captured = captured.Replace(replacedString, string.Empty).Replace("src=\"", "src=\"" + _baseUrl).Replace("src='", "src='" + _baseUrl);
+						captured = Regex.Replace(captured.Replace(replacedString, string.Empty), "src=[\"'](?!http)", m => m.Value + _baseUrl);
 						captured = string.Format(ContentHolder, captured);
 					}
 					if (!string.IsNullOrEmpty(captured))

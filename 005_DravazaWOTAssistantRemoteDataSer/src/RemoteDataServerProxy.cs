@@ -75,7 +75,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 
         public void LoadPrivateAccountInfoAsync(UserInfoRequest request)
         {
-            DoGetRequest(CreatePrivateAccountInfoUri, request,
+            DoPostRequest(() => CreatePrivateAccountInfoUri(request), request, WritePrivateAccountInfoParameters,
                 success: (UserInfoRequest req, OperationResponse<PrivateAccountInfo> res) => LoadPrivateAccountInfoAsyncCompletedAction(req, res, null),
                 failure: LoadPrivateAccountInfoAsyncCompletedAction,
                 converter: wr =>
@@ -330,9 +330,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
         {
             var configuration = GetConfiguration(request.Cluster);
 
-            var uri = configuration.ApiConfiguration.CreatePrivateAccountInfoUri().AbsoluteUri;
-            var url = String.Format("{0}?token={1}&login={2}&password={3}", uri, request.AccessToken, request.Session.UserCredentials.UserName, request.Session.UserCredentials.Password);
-            return new Uri(url);
+            return configuration.ApiConfiguration.CreatePrivateAccountInfoUri();
         }
 
         private static Uri CreateNotificationMessagesUri(NotifyMessageRequest request)
@@ -371,9 +369,16 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
         #region Helper Payload Methods
         private void WriteAuthenticateUserParameters(Stream stream, AuthenticateUserRequest request)
         {
-            var post = string.Format("token={0}&login={1}&password={2}", request.AccessToken, request.Credentials.UserName, request.Credentials.Password);
+            var post = string.Format("token={0}&login={1}&password={2}", request.AccessToken, Uri.EscapeDataString(request.Credentials.UserName), Uri.EscapeDataString(request.Credentials.Password));
             
             _logger.Write(Level.Debug, string.Format("login={0}", request.Credentials.UserName));
+
+            stream.WriteParameters(() => post);
+        }
+
+        private void WritePrivateAccountInfoParameters(Stream stream, UserInfoRequest request)
+        {
+            var post = string.Format("token={0}&login={1}&password={2}", request.AccessToken, Uri.EscapeDataString(request.Session.UserCredentials.UserName), Uri.EscapeDataString(request.Session.UserCredentials.Password));
 
             stream.WriteParameters(() => post);
         }

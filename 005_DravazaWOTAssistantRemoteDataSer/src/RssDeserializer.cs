@@ -115,15 +115,14 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
         /// </summary>
         private static string ParseDescription(string description)
         {
-            // When "<div>" is missing, IndexOf gives -1 and adding 5 yields 4, so the -1 test
-            // below never fails for the start index.
+            // When "<div>" is missing, IndexOf gives -1 and adding 5 yields 4, so a found tag
+            // gives a start of at least 5.
             int startDivIndex = description.IndexOf(StartDiv, StringComparison.OrdinalIgnoreCase) + StartDiv.Length;
             int endDivIndex = description.IndexOf(EndDiv);
 
-            // The last test needs the start to be less than the inner length. With
-            // "xxxxxxxxxx<div>ab</div>", start is 15 and length is 2, so the whole description is
-            // returned unchanged.
-            if (startDivIndex != -1 && endDivIndex != -1 && (endDivIndex - startDivIndex) > 0 && startDivIndex < (endDivIndex - startDivIndex))
+            // An empty div, or a closing tag before the opening one, leaves the description
+            // unchanged.
+            if (startDivIndex >= StartDiv.Length && endDivIndex != -1 && (endDivIndex - startDivIndex) > 0)
             {
                 description = description.Substring(startDivIndex, endDivIndex - startDivIndex);
             }
@@ -132,13 +131,14 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
         }
 
         /// <summary>
-        /// Parses using the phone's UI culture. Text that cannot be parsed becomes the local
-        /// current time instead of throwing, so one bad date does not stop the whole feed.
+        /// Parses using the invariant culture, as feed dates carry English day and month names
+        /// whatever the phone's UI culture. Text that cannot be parsed becomes the local current
+        /// time instead of throwing, so one bad date does not stop the whole feed.
         /// </summary>
         private static DateTime ParseDateTime(string dateString)
         {
             DateTime result;
-            if (!DateTime.TryParse(dateString, CultureInfo.CurrentUICulture, DateTimeStyles.None, out result))
+            if (!DateTime.TryParse(dateString, CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
                 result = DateTime.Now;
 
             return result;

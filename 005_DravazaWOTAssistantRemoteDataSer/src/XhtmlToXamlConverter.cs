@@ -185,7 +185,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 
 								maxColumnsPerRow = Math.Max(maxColumnsPerRow, currentRowColumnCount);
 
-								currentRowContent = currentRowContent.Replace("</td>", "</Paragraph></teqdocctrls:FlowDocumentElement></Border>");
+								currentRowContent = Regex.Replace(currentRowContent, "</td>", "</Paragraph></teqdocctrls:FlowDocumentElement></Border>", RegexOptions.IgnoreCase);
 								iterableBuilder.Append(currentRowContent);
 
 								if (nextMatch == null)
@@ -344,7 +344,13 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 			// Processing html within anchors
 			result = ImageInLinkRegex.Replace(result, m =>
 														   {
-														   	var contentBuilder = new StringBuilder(m.Groups[4].Value);
+														   	var contentBuilder = new StringBuilder(string.Concat(m.Groups[4].Captures.Cast<Capture>().Select(c => c.Value)));
+
+														   	if (m.Groups[3].Success && !String.IsNullOrEmpty(m.Groups[3].Value.Trim()))
+														   	{
+														   		contentBuilder.Insert(0, String.Format("<a {0}>{1}</a>",
+																							m.Groups[2].Value, m.Groups[3].Value));
+														   	}
 
 														   	if (m.Groups[6].Success && !String.IsNullOrEmpty(m.Groups[6].Value.Trim()))
 														   	{
@@ -365,7 +371,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 					g.Equals("blockquote", StringComparison.OrdinalIgnoreCase) || g.Equals("address", StringComparison.OrdinalIgnoreCase) ||
 					g.Equals("sup", StringComparison.OrdinalIgnoreCase) || g.Equals("sub", StringComparison.OrdinalIgnoreCase))
 				{
-					return m.Groups[1].Value;
+					return string.Concat(m.Groups[1].Captures.Cast<Capture>().Select(c => c.Value));
 				}
 
 				return m.Value;

@@ -89,7 +89,7 @@ namespace WOTAssistant.Stubs.DataServer
                     case "/api/login/": text = Json(LogIn(ReadForm(request))); break;
                     case "/api/player/search/": text = Json(Search(query, root)); break;
                     case "/api/player/": text = Json(PublicInfo(query)); break;
-                    case "/api/player/private/": text = Json(PrivateInfo(query)); break;
+                    case "/api/player/private/": text = Json(PrivateInfo(ReadForm(request))); break;
                     case "/userstats/2/stats/slice/": text = Json(Slices(query)); break;
                     case "/notify/messages/": text = Json(Notices(query, root)); break;
                     case "/news/rss/": text = Rss(root); contentType = "application/rss+xml"; break;
@@ -179,13 +179,13 @@ namespace WOTAssistant.Stubs.DataServer
             return new { status = "ok", result = Profile(player, 0) };
         }
 
-        private object PrivateInfo(NameValueCollection query)
+        private object PrivateInfo(NameValueCollection form)
         {
-            var me = LoggedIn(query);
+            var me = LoggedIn(form);
             if (me == null)
                 return Error("permission denied");
 
-            var player = FindByLogin(me.Server, query["login"], query["password"]);
+            var player = FindByLogin(me.Server, form["login"], form["password"]);
             if (player == null)
                 return Error("login error");
 

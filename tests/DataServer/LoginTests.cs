@@ -28,6 +28,7 @@ namespace WOTAssistant.Tests.DataServer
 
         [Theory]
         [InlineData(DataServerClusterType.Ru, "ivan@example.com", "tiger2")]
+        [InlineData(DataServerClusterType.Ru, "ivan@example.com", "tiger1&2")]
         [InlineData(DataServerClusterType.Ru, "joe@example.com", "sherman4")]
         public void WrongPasswordOrAnotherClustersPlayerGivesLoginError(DataServerClusterType cluster, string login, string password)
         {

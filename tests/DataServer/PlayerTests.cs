@@ -74,6 +74,8 @@ namespace WOTAssistant.Tests.DataServer
 
             ivanSession.UserCredentials.Password = "tiger2";
             Assert.Equal(ErrorType.LoginError, PrivateInfo(ivanSession).Error);
+            ivanSession.UserCredentials.Password = "tiger1&2";
+            Assert.Equal(ErrorType.LoginError, PrivateInfo(ivanSession).Error);
         }
 
         [Fact]

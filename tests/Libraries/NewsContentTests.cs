@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -48,6 +50,24 @@ namespace WOTAssistant.Tests.Libraries
         }
 
         [Fact]
+        public void RssDatesInEnglishAreReadWhateverThePhonesLanguage()
+        {
+            string feed = Feed.Replace("<pubDate>2026-12-01T10:00:00</pubDate>", "<pubDate>Tue, 01 Dec 2026 10:00:00 GMT</pubDate>");
+            CultureInfo uiCulture = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("th-TH");
+            try
+            {
+                NewsItem first = new MemoryStream(Encoding.UTF8.GetBytes(feed)).RssDeserialize().Result.First();
+
+                Assert.Equal(new DateTimeOffset(2026, 12, 1, 10, 0, 0, TimeSpan.Zero).LocalDateTime, first.PublicationDate);
+            }
+            finally
+            {
+                CultureInfo.CurrentUICulture = uiCulture;
+            }
+        }
+
+        [Fact]
         public void ArticleConversionStripsRowsWithAttributesAndNamesTheCurrencyImage()
         {
             string page = @"<div class=""b-content"">
@@ -63,6 +83,34 @@ namespace WOTAssistant.Tests.Libraries
             Assert.Contains("currency-credit.png", xaml);
             Assert.Contains("currency-gold.png", xaml);
             Assert.DoesNotContain("currency-.png", xaml);
+        }
+
+        [Fact]
+        public void ArticleConversionKeepsEveryTagAroundAParagraphAndEveryPartOfALinkWithImages()
+        {
+            string page = @"<div class=""b-content"">
+<b><span style=""color: #FF0000""><p>Red and bold</p></span></b>
+<p><a href=""http://127.0.0.1/map/"">The map <img src=""/one.png"" /><img src=""/two.png"" /> in full</a></p>
+</div><div class=""b-content-footer"">";
+
+            string xaml = XhtmlToXamlConverter.Convert(NewsContentHelper.GetXhtmlContentPart(page, "http://127.0.0.1"));
+
+            Assert.Contains("<Bold><Span Foreground=\"#FF0000\">Red and bold</Span></Bold>", xaml);
+            Assert.Contains(">The map </Hyperlink>", xaml);
+            Assert.Contains("/one.png", xaml);
+            Assert.Contains("/two.png", xaml);
+            Assert.Contains(">in full</Hyperlink>", xaml);
+        }
+
+        [Fact]
+        public void HtmlArticleGetsTheBaseAddressOnlyBeforeRelativeImages()
+        {
+            string page = @"<div class=""b-content""><img src=""/one.png"" /><img src=""http://static.example/two.png"" /></div><div class=""b-content-footer"">";
+
+            string content = new HtmlDeserializer(new MemoryStream(Encoding.UTF8.GetBytes(page)), "http://127.0.0.1").Deserialize().ItemContent;
+
+            Assert.Contains("src=\"http://127.0.0.1/one.png\"", content);
+            Assert.Contains("src=\"http://static.example/two.png\"", content);
         }
     }
 }
