@@ -79,10 +79,9 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
         {
             foreach (T entity in entities)
             {
-                // Removal matches by the comparer, as Remove(T) does; the set is marked changed even
-                // when nothing matched.
-                _set.Remove(_set.Where(e => _equalityComparer.Equals(e, entity)).FirstOrDefault());
-                _haveChanges = true;
+                // Each is removed as Remove(T) does it: matched by the comparer, and the set is
+                // marked changed even when nothing matched.
+                Remove(entity);
             }
         }
 
