@@ -23,8 +23,8 @@ namespace Dravaza.WOTAssistant.Core.DataAccess.IsolatedStorage
             ILoggerFactory factory = loggerFactory ?? new DefaultLoggerFactory();
             _log = factory.Get(typeof(IsolatedStorageRepository<T>));
             _equalityComparer = equalityComparer;
-            // Initialize is defined in another part of this partial class and is expected to fill
-            // the set before use.
+            // Initialize, in IsolatedStorageRepository.Initialize.cs, fills the set from the file
+            // before use.
             Initialize();
         }
 
