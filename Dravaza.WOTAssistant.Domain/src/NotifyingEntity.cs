@@ -23,13 +23,12 @@ namespace Dravaza.WOTAssistant.Domain
                 return;
             }
 
-            var lambdaExpression = expression;
             // A value-type property boxed to object gives a Convert (UnaryExpression) around the
             // member access, which is unwrapped here. Any other body shape throws
             // InvalidCastException.
-            var memberExpression = ((lambdaExpression.Body is UnaryExpression)
-                                        ? (MemberExpression) ((UnaryExpression) lambdaExpression.Body).Operand
-                                        : (MemberExpression) lambdaExpression.Body);
+            var memberExpression = ((expression.Body is UnaryExpression)
+                                        ? (MemberExpression) ((UnaryExpression) expression.Body).Operand
+                                        : (MemberExpression) expression.Body);
             var propertyName = memberExpression.Member.Name;
             handler(this, new PropertyChangedEventArgs(propertyName));
         } 
