@@ -39,7 +39,7 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
         private const string TwitterConsumerSecret = "YOUR_TWITTER_CONSUMER_SECRET";
         private const string TwitterAccessTokenKey = "YOUR_TWITTER_ACCESS_TOKEN_KEY";
         private const string TwitterAccessTokenSecret = "YOUR_TWITTER_ACCESS_TOKEN_SECRET";
-        private const string TwitterApiKey = "YOUR_TWITPIC_API_KEY";
+        private const string TwitpicApiKey = "YOUR_TWITPIC_API_KEY";
 
         private const string FacebookAppId = "YOUR_FACEBOOK_APP_ID";
         private const string FacebookAppSecret = "YOUR_FACEBOOK_APP_SECRET";
@@ -70,7 +70,7 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
                 ConsumerSecret = TwitterConsumerSecret,
                 AccessTokenKey = TwitterAccessTokenKey,
                 AccessTokenSecret = TwitterAccessTokenSecret,
-                ApiKey = TwitterApiKey
+                ApiKey = TwitpicApiKey
             };
 
             container.RegisterInstance(typeof(TwitpicAuthorizationSession), null, twitpicSession);
