@@ -210,8 +210,7 @@ namespace Dravaza.WOTAssistant.Application.EventHandlers
                 return;
             }
 
-            string notificationText = ApplicationNotificationResources.InvalidSearchInput;
-            ShowMessageBox(ApplicationNotificationResources.GenericError, notificationText);
+            ShowMessageBox(ApplicationNotificationResources.GenericError, ApplicationNotificationResources.InvalidSearchInput);
         }
 
         /// <summary>

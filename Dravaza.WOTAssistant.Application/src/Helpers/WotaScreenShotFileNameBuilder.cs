@@ -8,8 +8,7 @@ namespace Dravaza.WOTAssistant.Application.Helpers
         {
             // The GUID has its hyphens removed, so the name is "WotaShot_" followed by 32 hex
             // characters. It has no file extension.
-            string wotaFileName = string.Format("WotaShot_{0}", Guid.NewGuid().ToString().Replace("-", String.Empty));
-            return wotaFileName;
+            return string.Format("WotaShot_{0}", Guid.NewGuid().ToString().Replace("-", String.Empty));
         }
     }
 }

@@ -282,9 +282,7 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
             var message = new UnhandledExceptionMessage(exception);
             EventAggregator.Publish(message);
             // The base handler runs only if no subscriber marked the message handled.
-            bool handled = message.Handled || base.TryHandleUnhandledException(exception);
-
-            return handled;
+            return message.Handled || base.TryHandleUnhandledException(exception);
         }
 
 
