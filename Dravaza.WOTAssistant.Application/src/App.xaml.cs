@@ -39,7 +39,7 @@ namespace Dravaza.WOTAssistant.Application
         /// class.
         /// </summary>
         public static bool IsFromDormantState;
-        public static bool IsDTTriggerd;
+        public static bool IsReactivated;
 
         #endregion
     }

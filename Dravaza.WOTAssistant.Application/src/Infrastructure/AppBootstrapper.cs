@@ -169,7 +169,7 @@ namespace Dravaza.WOTAssistant.Application.Infrastructure
             // Records whether the process survived deactivation; false means the app was
             // tombstoned and restarted with fresh in-memory state.
             App.IsFromDormantState = e.IsApplicationInstancePreserved;
-            App.IsDTTriggerd = true;
+            App.IsReactivated = true;
             base.OnActivate(sender, e);
             // Deactivation unsubscribes this bootstrapper, so it must subscribe again here or
             // logout and notice messages would stop reaching it.

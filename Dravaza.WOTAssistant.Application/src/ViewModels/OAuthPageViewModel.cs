@@ -245,7 +245,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             LogoutUrl = null;
             IsWebVisible = false;
 
-            if (App.IsDTTriggerd)
+            if (App.IsReactivated)
             {
                 try
                 {
@@ -259,7 +259,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                 {
                     // The flag is reset in finally, so it acts for one activation only, even when
                     // going back throws; such exceptions are ignored.
-                    App.IsDTTriggerd = false;
+                    App.IsReactivated = false;
                 }
             }
             

@@ -124,7 +124,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
         protected override void OnActivate()
         {
-            App.IsDTTriggerd = false;
+            App.IsReactivated = false;
             // When a new screenshot has replaced the previous one, the old file is deleted from
             // storage. Activating again with the same name keeps the file.
             if (!string.IsNullOrEmpty(_previousShotName) && !_previousShotName.Equals(_screenShotName))

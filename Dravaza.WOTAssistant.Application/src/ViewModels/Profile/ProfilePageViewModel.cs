@@ -362,7 +362,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 
         protected override void OnViewReady(object view)
         {
-            App.IsDTTriggerd = false;
+            App.IsReactivated = false;
 
             base.OnViewReady(view);
 

@@ -118,7 +118,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision
 
         protected override void OnViewReady(object view)
         {
-            App.IsDTTriggerd = false;
+            App.IsReactivated = false;
             
             base.OnViewReady(view);
 
