@@ -52,11 +52,11 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
             }
             
             // Padding, height and background are changed for the capture and restored after it.
-            Thickness temp = _panoramaItem.Padding;
+            Thickness padding = _panoramaItem.Padding;
             _panoramaItem.Padding = new Thickness(0, 0, 0, 0);
             _panoramaItem.UpdateLayout();
             
-            double defaulViewtHeight = _currentView.DesiredSize.Height;
+            double defaultViewHeight = _currentView.DesiredSize.Height;
             // Measuring against unbounded height gives the view's full natural height.
             var size = new Size(_currentView.DesiredSize.Width, int.MaxValue);
             _currentView.Measure(size);
@@ -66,7 +66,7 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
             double panoramaItemHeight = _panoramaItem.Height;
             // Grows the item by the extra content height. Example: item 800, view 600 measured as
             // 1400 gives 1600.
-            _panoramaItem.Height = _panoramaItem.Height - defaulViewtHeight + newViewHeight;
+            _panoramaItem.Height = _panoramaItem.Height - defaultViewHeight + newViewHeight;
             _panoramaItem.UpdateLayout();
 
             var grid = (Grid)_currentView.Parent;
@@ -94,7 +94,7 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
                 // and the exception is rethrown. If the stream is null, the exception is
                 // swallowed.
                 _panoramaItem.Height = panoramaItemHeight;
-                _panoramaItem.Padding = temp;
+                _panoramaItem.Padding = padding;
                 _panoramaItem.Background = null;
                 _panoramaItem.UpdateLayout();
             }

@@ -217,7 +217,7 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
 				return;
 			}
 
-			bool hasScrollbar = false;
+			bool fitsWithoutScrolling = false;
 			try
 			{
 				// Template lookup may throw or differ; any failure counts as "needs scrolling".
@@ -227,7 +227,7 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
 					var verticalScrollBar = root.FindName("VerticalScrollBar") as RangeBase;
 					// A bar with zero range at zero means the list fits without scrolling, so the
 					// capture can start immediately.
-					hasScrollbar = verticalScrollBar != null
+					fitsWithoutScrolling = verticalScrollBar != null
 					               && Math.Abs(verticalScrollBar.Maximum) < 0.001
 					               && Math.Abs(verticalScrollBar.Minimum) < 0.001
 					               && Math.Abs(verticalScrollBar.Value) < 0.001;
@@ -235,16 +235,16 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
 			}
 			catch (Exception)
 			{
-				hasScrollbar = false;
+				fitsWithoutScrolling = false;
 			}
 
-			if (hasScrollbar)
+			if (fitsWithoutScrolling)
 			{
 				callback();
 				return;
 			}
 
-			var b = new Binding
+			var binding = new Binding
 			        {
 			        	Source = scroll,
 			        	Path = new PropertyPath("VerticalOffset"),
@@ -252,7 +252,7 @@ namespace Dravaza.WOTAssistant.Application.Helpers.ScreenShotBuilder
 			        };
 			// Binding before scrolling so the offset change from ScrollIntoView reaches the page
 			// callback.
-			page.SetBinding(listVerticalOffsetProperty, b);
+			page.SetBinding(listVerticalOffsetProperty, binding);
 
 			int items = listBox.Items.Count;
 			// Empty list: nothing to scroll to, so start at once.
