@@ -43,9 +43,9 @@ namespace Dravaza.WOTAssistant.Application.Controls
             set { SetValue(AlternateForegroundBrushProperty, value); }
         }
 
-        private void OnShouldTriggerAlternateBrushChanged(bool flag)
+        private void OnShouldTriggerAlternateBrushChanged(bool shouldTriggerAlternateBrush)
         {
-            if (flag)
+            if (shouldTriggerAlternateBrush)
             {
                 // The brush is captured only once, so switching on again never overwrites the
                 // saved brush with the alternate one.
