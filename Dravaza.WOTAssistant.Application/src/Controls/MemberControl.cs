@@ -182,7 +182,7 @@ namespace Dravaza.WOTAssistant.Application.Controls
             (d as MemberControl).ClanImageSource = uri != null ? new BitmapImage()
             {
                 CreateOptions = BitmapCreateOptions.BackgroundCreation,
-                UriSource = e.NewValue as Uri
+                UriSource = uri
             } : null;
         }
 
