@@ -1,8 +1,8 @@
 namespace Dravaza.WOTAssistant.Application.Messages
 {
     /// <summary>
-    /// Signals that the current notice was dismissed and the next can be shown. The handler above
-    /// uses only the parameterless constructor, leaving ChangeIsBusy false.
+    /// Signals that the current notice was dismissed and the next can be shown. The notice box
+    /// handler uses only the parameterless constructor, leaving ChangeIsBusy false.
     /// </summary>
     public class ContinueShowingNotifyMessages
     {
