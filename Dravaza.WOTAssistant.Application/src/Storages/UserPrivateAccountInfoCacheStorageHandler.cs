@@ -8,9 +8,9 @@ namespace Dravaza.WOTAssistant.Application.Storages
     /// <summary>
     /// Handles the storage of the <see cref="PrivateAccountInfo"/> cache.
     /// </summary>
-    public sealed class UserPrivateAcccountInfoCacheStorageHandler : InMemoryCacheStorageHandler<PrivateAccountInfo>
+    public sealed class UserPrivateAccountInfoCacheStorageHandler : InMemoryCacheStorageHandler<PrivateAccountInfo>
     {
-        public UserPrivateAcccountInfoCacheStorageHandler(IPhoneService phoneService) : base(phoneService)
+        public UserPrivateAccountInfoCacheStorageHandler(IPhoneService phoneService) : base(phoneService)
         {
         }
 
