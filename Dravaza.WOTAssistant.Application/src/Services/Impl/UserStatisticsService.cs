@@ -22,7 +22,7 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
                 throw new ArgumentNullException("dataServer");
             if (userStatisticsCache == null)
                 throw new ArgumentNullException("userStatisticsCache");
-            _userStatisticsStatisticsCache = userStatisticsCache;
+            _userStatisticsCache = userStatisticsCache;
             _dataServer = dataServer;
 
             // The data server and cache are mandatory, but a missing logger factory falls back to
@@ -92,7 +92,7 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
 
         public ICache<long, UserPublicInfoStatistics> UserPublicInfoStatisticsCache
         {
-            get { return _userStatisticsStatisticsCache; }
+            get { return _userStatisticsCache; }
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
 
         public IEnumerable<KeyValuePair<long, UserPublicInfoStatistics>> GetAll()
         {
-            return _userStatisticsStatisticsCache.GetAll();
+            return _userStatisticsCache.GetAll();
         }
 
         /// <summary>
@@ -136,22 +136,22 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
 
         public bool Contains(long key)
         {
-            return _userStatisticsStatisticsCache.Contains(key);
+            return _userStatisticsCache.Contains(key);
         }
 
         public bool TryGet(long key, out UserPublicInfoStatistics value)
         {
-            return _userStatisticsStatisticsCache.TryGet(key, out value);
+            return _userStatisticsCache.TryGet(key, out value);
         }
 
         public bool TryPut(long key, UserPublicInfoStatistics value)
         {
-            return _userStatisticsStatisticsCache.TryPut(key, value);
+            return _userStatisticsCache.TryPut(key, value);
         }
 
         public void Clear()
         {
-            _userStatisticsStatisticsCache.Clear();
+            _userStatisticsCache.Clear();
         }
 
         #endregion
@@ -160,7 +160,7 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
 
         private readonly IDataServer _dataServer;
         private readonly ILogger _logger;
-        private readonly ICache<long, UserPublicInfoStatistics> _userStatisticsStatisticsCache;
+        private readonly ICache<long, UserPublicInfoStatistics> _userStatisticsCache;
         private IDisposable _userGetStatisticsSubscription;
 
         #endregion
