@@ -49,9 +49,9 @@ namespace Dravaza.WOTAssistant.Application.Storages
                 // failing.
                 instance.NotifyMessages = notifyMessages as List<NotifyMessage>;
 
-                var isContinured = _phoneService.State[SessionContinueKey];
+                var isContinued = _phoneService.State[SessionContinueKey];
                 // Unboxing cast: a non-bool value under this key throws.
-                instance.IsNotFinished = (bool)isContinured;
+                instance.IsNotFinished = (bool)isContinued;
             }
         }
 

@@ -207,16 +207,16 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
                     _showNotifyMessageSession.NotifyMessages = new List<NotifyMessage>();
                 }
 
-                using (var repositoty = CreateRepository())
+                using (var repository = CreateRepository())
                 {
-                    var storageNotifyMessages = repositoty.Where(notifyMessage =>
+                    var storageNotifyMessages = repository.Where(notifyMessage =>
                         !notifyMessage.IsShown && notifyMessage.Cluster == _currentCluster).ToList();
 
                     if (storageNotifyMessages.Count != 0)
                     {
                         // Unseen notices are removed from storage as soon as they move into the
                         // session list, so the same notice is not loaded twice.
-                        repositoty.Remove(storageNotifyMessages);
+                        repository.Remove(storageNotifyMessages);
 
                         storageNotifyMessages = ParseNotifyMessagesToDisplayedFormat(storageNotifyMessages) as List<NotifyMessage>;
                         if(storageNotifyMessages!=null)
