@@ -262,9 +262,7 @@ namespace Dravaza.WOTAssistant.Application.Services.Impl
         {
             string key = GetKeyByCluster(clusterType);
             // When the key is missing, this returns the default for long.
-            var messageId = IsolatedStorageSettings.ApplicationSettings.GetValueIfExists<long>(key);
-
-            return messageId;
+            return IsolatedStorageSettings.ApplicationSettings.GetValueIfExists<long>(key);
         }
 
         /// <summary>
