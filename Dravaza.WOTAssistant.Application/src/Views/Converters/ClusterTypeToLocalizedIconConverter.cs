@@ -23,14 +23,11 @@ namespace Dravaza.WOTAssistant.Application.Views.Converters
 				case DataServerClusterType.Ru:
 					// Relative URIs resolve against the page, hence the leading "../" to reach the
 					// Resources folder.
-					var BitmapImageRu = new BitmapImage(new Uri("../Resources/Images/LoginPage/LoginPageClusterListPickerRuIcon.png", UriKind.Relative));
-					return BitmapImageRu;
+					return new BitmapImage(new Uri("../Resources/Images/LoginPage/LoginPageClusterListPickerRuIcon.png", UriKind.Relative));
 				case DataServerClusterType.Na:
-					var BitmapImageUs = new BitmapImage(new Uri("../Resources/Images/LoginPage/LoginPageClusterListPickerUsIcon.png", UriKind.Relative));
-					return BitmapImageUs;
+					return new BitmapImage(new Uri("../Resources/Images/LoginPage/LoginPageClusterListPickerUsIcon.png", UriKind.Relative));
 				case DataServerClusterType.Eu:
-					var BitmapImageEu = new BitmapImage(new Uri("../Resources/Images/LoginPage/LoginPageClusterListPickerEuIcon.png", UriKind.Relative));
-					return BitmapImageEu;
+					return new BitmapImage(new Uri("../Resources/Images/LoginPage/LoginPageClusterListPickerEuIcon.png", UriKind.Relative));
 				default:
 					return string.Empty;
 			}
