@@ -64,21 +64,21 @@ namespace Dravaza.WOTAssistant.Application.Views.Profile
 		{
 			InitializeComponent();
 
-			var b = new Binding
+			var binding = new Binding
 			        {
 			        	BindsDirectlyToSource = true,
 			        	Mode = BindingMode.TwoWay,
 			        	Path = new PropertyPath("ScreenShotName")
 			        };
-			SetBinding(ScreenShotNameProperty, b);
+			SetBinding(ScreenShotNameProperty, binding);
 
-			b = new Binding
+			binding = new Binding
 			    {
 			    	BindsDirectlyToSource = true,
 			    	Mode = BindingMode.TwoWay,
 			    	Path = new PropertyPath("IsBusy")
 			    };
-			SetBinding(IsBusyProperty, b);
+			SetBinding(IsBusyProperty, binding);
 
 			// One-shot in practice: each tick path stops the timer.
 			_timer = new DispatcherTimer
@@ -153,8 +153,8 @@ namespace Dravaza.WOTAssistant.Application.Views.Profile
 		private void OnTimerTick(object sender, EventArgs e)
 		{
 			_isTimerValid = false;
-			var builder = (PanoramaItem)StatisticsPanorama.SelectedItem;
-			using (Stream s = new ProfileShotBuilder(builder).Build())
+			var selectedItem = (PanoramaItem)StatisticsPanorama.SelectedItem;
+			using (Stream s = new ProfileShotBuilder(selectedItem).Build())
 			{
 				string fileName = new WotaScreenShotFileNameBuilder().Build();
 				new FileRepository().Save(s, fileName);
