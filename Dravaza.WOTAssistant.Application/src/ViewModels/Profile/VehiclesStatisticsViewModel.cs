@@ -1,154 +1,244 @@
-using System.Linq;
-using Caliburn.Micro;
+using System;
+using System.Diagnostics.CodeAnalysis;
 using Dravaza.WOTAssistant.Domain;
-using Dravaza.WOTAssistant.Localization;
-using Tequila.Phone.Extensions;
 
 namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 {
-    /// <summary>
-    /// Shared base for vehicle statistics, showing the battle count and the win percentage worked
-    /// out from wins and battles.
-    /// </summary>
-    public class VehicleStatisticsViewModelBase<T> : StatisticsViewModelBase<T, T>
-        where T: class, IBattleWinsStatistics
-    {
-        private StatisticsItemViewModel _winsPercentage;
-        private StatisticsItemViewModel _battlesCount;
+	/// <summary>
+	/// A UI representation of Dravaza.WOTAssistant.Domain.IVehiclesStatistics;
+	/// </summary>
+	[SuppressMessage("Microsoft.Maintainability", "CA1506")]
+	public class VehiclesStatisticsViewModel : StatisticsViewModelBase<IVehiclesStatistics, IVehiclesStatistics>
+	{
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="hasStatistics"></param>
+		public VehiclesStatisticsViewModel(bool hasStatistics)
+		{
+			// All five classes share the same hasStatistics flag, so the whole profile either
+			// shows statistics or does not.
+			_lightTanks = new VehiclesAverageStatisticsViewModel(hasStatistics);
+			_mediumTanks = new VehiclesAverageStatisticsViewModel(hasStatistics);
+			_heavyTanks = new VehiclesAverageStatisticsViewModel(hasStatistics);
+			_atSpgs = new VehiclesAverageStatisticsViewModel(hasStatistics);
+			_spgs = new VehiclesAverageStatisticsViewModel(hasStatistics);
+		}
 
-        protected readonly bool _hasStatistics;
-        public VehicleStatisticsViewModelBase(bool hasStatistics)
-        {
-            _hasStatistics = hasStatistics;
-            _winsPercentage = new StatisticsItemViewModel(hasStatistics);
-            _battlesCount = new StatisticsItemViewModel(hasStatistics);
-        }
+		#region Properties.
 
-        public StatisticsItemViewModel WinsPercentage
-        {
-            get { return _winsPercentage; }
-            set
-            {
-                _winsPercentage = value ?? new StatisticsItemViewModel(_hasStatistics);
-                NotifyOfPropertyChange(() => WinsPercentage);
-            }
-        }
+		/// <summary>
+		/// The class view models are readonly; updates go through UpdateCurrent and
+		/// UpdateStatistics so existing bindings stay attached.
+		/// </summary>
+		private readonly VehiclesAverageStatisticsViewModel _lightTanks;
+		/// <summary>
+		/// Light tanks.
+		/// </summary>
+		public VehiclesAverageStatisticsViewModel LightTanks
+		{
+			get { return _lightTanks; }
+		}
 
-        public StatisticsItemViewModel BattlesCount
-        {
-            get { return _battlesCount; }
-            set
-            {
-                _battlesCount = value ?? new StatisticsItemViewModel(_hasStatistics);
-                NotifyOfPropertyChange(() => BattlesCount);
-            }
-        }
+		private readonly VehiclesAverageStatisticsViewModel _mediumTanks;
+		/// <summary>
+		/// Medium tanks.
+		/// </summary>
+		public VehiclesAverageStatisticsViewModel MediumTanks
+		{
+			get { return _mediumTanks; }
+		}
 
-        protected override void ReinitializeCurrent()
-        {
-            var dravazaVehicleStat = Current;
+		private readonly VehiclesAverageStatisticsViewModel _heavyTanks;
+		/// <summary>
+		/// Heavy tanks.
+		/// </summary>
+		public VehiclesAverageStatisticsViewModel HeavyTanks
+		{
+			get { return _heavyTanks; }
+		}
 
-            var localBattlesCount = dravazaVehicleStat.BattlesCount;
-            var localBattleWinsCount = dravazaVehicleStat.WinsCount;
+		private readonly VehiclesAverageStatisticsViewModel _atSpgs;
+		/// <summary>
+		/// AT SPGs.
+		/// </summary>
+		public VehiclesAverageStatisticsViewModel AtSpgs
+		{
+			get { return _atSpgs; }
+		}
 
-            BattlesCount.CurrentValue = localBattlesCount.ToCultureAwareIntegerString();
+		private readonly VehiclesAverageStatisticsViewModel _spgs;
+		/// <summary>
+		/// SPGs.
+		/// </summary>
+		public VehiclesAverageStatisticsViewModel Spgs
+		{
+			get { return _spgs; }
+		}
+		#endregion
+		/// <summary>
+		/// Reinitializes current model.
+		/// </summary>
+		protected override void ReinitializeCurrent()
+		{
+			// Current is assumed non-null here; a null value would throw on the first class
+			// accessed.
+			var current = Current;
 
-            // The ratio is forced to zero when there are no battles, which avoids dividing by
-            // zero. For example, 30 wins from 60 battles gives 0.5, shown as a percentage.
-            WinsPercentage.CurrentValue = (localBattlesCount > 0 && localBattleWinsCount > 0
-                                               ? (double) localBattleWinsCount/localBattlesCount
-                                               : 0d).ToCultureAwarePercentage();
-        }
+			LightTanks.UpdateCurrent(current.LightTanks);
+			MediumTanks.UpdateCurrent(current.MediumTanks);
+			HeavyTanks.UpdateCurrent(current.HeavyTanks);
+			AtSpgs.UpdateCurrent(current.AtSpgs);
+			Spgs.UpdateCurrent(current.Spgs);
+		}
+		/// <summary>
+		/// Reinitializes statistics.
+		/// </summary>
+		protected override void ReinitializeStatistics()
+		{
+			// Statistics is assumed non-null here, as with Current in ReinitializeCurrent.
+			var statistics = Statistics;
 
-        protected override void ReinitializeStatistics()
-        {
-            // Changes are worked out against Current, so the current values should be loaded
-            // before the statistics are refreshed.
-            var vehicleStat = Current;
-            var changedStat = Statistics;
+			LightTanks.UpdateStatistics(statistics.LightTanks);
+			MediumTanks.UpdateStatistics(statistics.MediumTanks);
+			HeavyTanks.UpdateStatistics(statistics.HeavyTanks);
+			AtSpgs.UpdateStatistics(statistics.AtSpgs);
+			Spgs.UpdateStatistics(statistics.Spgs);
+		}
+		/// <summary>
+		/// Clears statistics.
+		/// </summary>
+		public override void ClearStatistics()
+		{
+			LightTanks.ClearStatistics();
+			MediumTanks.ClearStatistics();
+			HeavyTanks.ClearStatistics();
+			AtSpgs.ClearStatistics();
+			Spgs.ClearStatistics();
+		}
+		/// <summary>
+		/// Unlike ClearStatistics, this clears the current values as well as the statistics in
+		/// every class.
+		/// </summary>
+		public override void Clear()
+		{
+			LightTanks.Clear();
+			MediumTanks.Clear();
+			HeavyTanks.Clear();
+			AtSpgs.Clear();
+			Spgs.Clear();
+		}
+	}
 
-            BattlesCount.UpdateNumberStatistics(vehicleStat.BattlesCount, changedStat.BattlesCount);
-            WinsPercentage.UpdatePercentageStatistics(vehicleStat, changedStat);
-        }
+	/// <summary>
+	/// A UI representation of <see cref="Dravaza.WOTAssistant.Domain.IVehicleStatistics"/>
+	/// </summary>
+	[SuppressMessage("Microsoft.Maintainability", "CA1506")]
+	public class VehicleStatisticsViewModel : VehicleStatisticsViewModelBase<IVehicleStatistics>, IVehicle
+	{
+		private int _level;
+		private string _name;
+		private string _localizedName;
+		private string _nation;
+		private Uri _nationFlagUri;
+		private Uri _vehicleImageUri;
 
-        public override void ClearStatistics()
-        {
-            BattlesCount.ClearStatistics();
-            WinsPercentage.ClearStatistics();
-        }
+		/// <summary>
+		/// Constructor.
+		/// </summary>
+		/// <param name="model">A model to create view model on the basis of.</param>
+		/// <param name="hasStatistics"></param>
+		public VehicleStatisticsViewModel(IVehicleStatistics model, bool hasStatistics)
+			: base(hasStatistics)
+		{
+			// The model is required because its identity fields are copied once here and are not
+			// refreshed from it later.
+			if (model == null)
+			{
+				throw new ArgumentNullException("model");
+			}
 
-        public override void Clear()
-        {
-            BattlesCount.Clear();
-            WinsPercentage.Clear();
-        }
-    }
+			_name = model.Name;
+			_localizedName = model.LocalizedName;
+			_level = model.Level;
+			_nation = model.Nation;
+			_nationFlagUri = model.NationFlagUri;
+			_vehicleImageUri = model.VehicleImageUri;
 
-    /// <summary>
-    /// Adds one child per vehicle to the base totals; changes are matched to those children by
-    /// vehicle name.
-    /// </summary>
-    public class VehiclesAverageStatisticsViewModel : VehicleStatisticsViewModelBase<IVehiclesAverageStatistics>
-    {
-        private readonly IObservableCollection<VehicleStatisticsViewModel> _items = new BindableCollection<VehicleStatisticsViewModel>();
-        public VehiclesAverageStatisticsViewModel(bool hasStatistics) : base(hasStatistics)
-        {
-        }
+			// Statistic values go through UpdateCurrent, while the identity fields above are set
+			// directly without change notifications.
+			UpdateCurrent(model);
+		}
 
-        public IObservableCollection<VehicleStatisticsViewModel> Items
-        {
-            get { return _items; }
-        }
+		#region Properties.
 
-        protected override void ReinitializeCurrent()
-        {
-            base.ReinitializeCurrent();
-            // The selection is lazy and only runs inside the UI thread callback, so the child view
-            // models are created on the UI thread.
-            var items = Current.Items.Select(e => new VehicleStatisticsViewModel(e, _hasStatistics));
-            Execute.OnUIThread(() =>
-                                   {
-                                       _items.Clear();
-                                       foreach (var item in items)
-                                       {
-                                           _items.Add(item);
-                                       }
-                                   });
-        }
+		public int Level
+		{
+			get { return _level; }
+			set
+			{
+				_level = value;
+				NotifyOfPropertyChange(() => Level);
+				// LevelAsRoman derives from Level, so its change is raised too or the displayed
+				// numeral would go stale.
+				NotifyOfPropertyChange(() => LevelAsRoman);
+			}
+		}
 
-        protected override void ReinitializeStatistics()
-        {
-            base.ReinitializeStatistics();
+		public string LevelAsRoman
+		{
+			get { return Level.ToRomanString(); }
+		}
 
-            var statistics = Statistics;
-            foreach (var statEntity in statistics.Items)
-            {
-                // Each statistics item has to be an IVehicle; if it is not, this cast throws.
-                var name = ((IVehicle)statEntity).Name;
-                // Names are compared without regard to case; a changed vehicle with no matching
-                // row is skipped.
-                var associatedItem = Items.Where(e => e.Name.Equals(name, System.StringComparison.OrdinalIgnoreCase)).
-                    FirstOrDefault();
-                if (associatedItem != null)
-                {
-                    associatedItem.UpdateStatistics(statEntity);
-                }
-            }
-        }
+		public string Name
+		{
+			get { return _name; }
+			set
+			{
+				_name = value;
+				NotifyOfPropertyChange(() => Name);
+			}
+		}
 
-        public override void ClearStatistics()
-        {
-            foreach (var item in _items)
-            {
-                item.ClearStatistics();
-            }
-            base.ClearStatistics();
-        }
+		public string LocalizedName
+		{
+			get { return _localizedName; }
+			set
+			{
+				_localizedName = value;
+				NotifyOfPropertyChange(() => LocalizedName);
+			}
+		}
 
-        public override void Clear()
-        {
-            Execute.OnUIThread(() => _items.Clear());
-            base.Clear();
-        }
-    }
+		public string Nation
+		{
+			get { return _nation; }
+			set
+			{
+				_nation = value;
+				NotifyOfPropertyChange(() => Nation);
+			}
+		}
+
+		public Uri NationFlagUri
+		{
+			get { return _nationFlagUri; }
+			set
+			{
+				_nationFlagUri = value;
+				NotifyOfPropertyChange(() => NationFlagUri);
+			}
+		}
+
+		public Uri VehicleImageUri
+		{
+			get { return _vehicleImageUri; }
+			set
+			{
+				_vehicleImageUri = value;
+				NotifyOfPropertyChange(() => VehicleImageUri);
+			}
+		}
+		#endregion
+	}
 }
