@@ -123,14 +123,13 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
                 throw new ArgumentNullException("current");
             }
 
-            double? deltaN;
-            if (statistics == null || !TryGetDelta(current.PercentValue, statistics.PercentValue, out deltaN))
+            double? delta;
+            if (statistics == null || !TryGetDelta(current.PercentValue, statistics.PercentValue, out delta))
             {
                 vm.ClearStatistics();
                 return;
             }
 
-            var delta = deltaN;
             if (!delta.HasValue)
             {
                 vm.ClearStatistics();
@@ -154,14 +153,13 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
                 throw new ArgumentNullException("current");
             }
 
-            double? deltaN;
-            if (statistics == null || !TryGetDelta(current.PercentValue, statistics.PercentValue, out deltaN))
+            double? delta;
+            if (statistics == null || !TryGetDelta(current.PercentValue, statistics.PercentValue, out delta))
             {
                 vm.ClearStatistics();
                 return;
             }
 
-            var delta = deltaN;
             if (!delta.HasValue)
             {
                 vm.ClearStatistics();
