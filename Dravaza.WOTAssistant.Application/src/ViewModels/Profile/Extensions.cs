@@ -86,12 +86,12 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
                 return;
             }
 
-            double? timeDelta;
+            double? realDelta;
             // RealValue is tried first; IntegerValue is used only when either side lacks a real
             // value. If neither pair is complete, the statistics are cleared.
-            if (TryGetDelta(current.RealValue, statistics.RealValue, out timeDelta) && timeDelta.HasValue)
+            if (TryGetDelta(current.RealValue, statistics.RealValue, out realDelta) && realDelta.HasValue)
             {
-                var delta = timeDelta.Value;
+                var delta = realDelta.Value;
                 // With reversed set, a rise is marked Worse, for entries where a smaller number is
                 // better.
                 vm.StatisticsValueType = GetValueType(delta, reversed);
