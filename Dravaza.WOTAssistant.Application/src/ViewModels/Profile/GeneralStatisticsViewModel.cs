@@ -65,11 +65,11 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
 
         protected override void ReinitializeStatistics()
         {
-            var currentStatistics = Statistics;
+            var statistics = Statistics;
 
-            GeneralSummary.UpdateStatistics(currentStatistics.GeneralSummary);
-            BattlesSummary.UpdateStatistics(currentStatistics.BattlesSummary);
-            ExperienceSummary.UpdateStatistics(currentStatistics.ExperienceSummary);
+            GeneralSummary.UpdateStatistics(statistics.GeneralSummary);
+            BattlesSummary.UpdateStatistics(statistics.BattlesSummary);
+            ExperienceSummary.UpdateStatistics(statistics.ExperienceSummary);
         }
 
         public override void ClearStatistics()

@@ -64,11 +64,11 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
         {
             // Changes are worked out against Current, so the current values should be loaded
             // before the statistics are refreshed.
-            var vehicleStat = Current;
-            var changedStat = Statistics;
+            var current = Current;
+            var statistics = Statistics;
 
-            BattlesCount.UpdateNumberStatistics(vehicleStat.BattlesCount, changedStat.BattlesCount);
-            WinsPercentage.UpdatePercentageStatistics(vehicleStat, changedStat);
+            BattlesCount.UpdateNumberStatistics(current.BattlesCount, statistics.BattlesCount);
+            WinsPercentage.UpdatePercentageStatistics(current, statistics);
         }
 
         public override void ClearStatistics()
