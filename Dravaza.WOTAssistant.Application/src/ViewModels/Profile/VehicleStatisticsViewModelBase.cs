@@ -123,8 +123,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.Profile
             var statistics = Statistics;
             foreach (var statEntity in statistics.Items)
             {
-                // Each statistics item has to be an IVehicle; if it is not, this cast throws.
-                var name = ((IVehicle)statEntity).Name;
+                var name = statEntity.Name;
                 // Names are compared without regard to case; a changed vehicle with no matching
                 // row is skipped.
                 var associatedItem = Items.Where(e => e.Name.Equals(name, System.StringComparison.OrdinalIgnoreCase)).
