@@ -47,27 +47,27 @@ namespace Dravaza.WOTAssistant.Application.ViewModels.ProfileComparision
                 return;
             }
 
-            var leftValue = LeftModel != null ? LeftModel.BattlesCount : (long?) null;
-            var rightValue = RightModel != null ? RightModel.BattlesCount : (long?) null;
+            var leftBattles = LeftModel != null ? LeftModel.BattlesCount : (long?) null;
+            var rightBattles = RightModel != null ? RightModel.BattlesCount : (long?) null;
 
             var leftWins = LeftModel != null ? LeftModel.WinsCount : (long?) null;
             var rightWins = RightModel != null ? RightModel.WinsCount : (long?) null;
 
             // A side with no battles or no wins gets no percentage and shows blank, rather than
             // showing zero.
-            var leftWinsPercentage = leftValue.HasValue && leftValue.Value > 0 && leftWins.HasValue && leftWins.Value > 0
-                                         ? (double) leftWins.Value/leftValue.Value
+            var leftWinsPercentage = leftBattles.HasValue && leftBattles.Value > 0 && leftWins.HasValue && leftWins.Value > 0
+                                         ? (double) leftWins.Value/leftBattles.Value
                                          : (double?) null;
-            var rightWinsPercentage = rightValue.HasValue && rightValue.Value > 0 && rightWins.HasValue && rightWins.Value > 0
-                                          ? (double) rightWins.Value/rightValue.Value
+            var rightWinsPercentage = rightBattles.HasValue && rightBattles.Value > 0 && rightWins.HasValue && rightWins.Value > 0
+                                          ? (double) rightWins.Value/rightBattles.Value
                                           : (double?) null;
 
-            _battlesCount.LeftValue = GetBattlesValue(leftValue);
-            _battlesCount.RightValue = GetBattlesValue(rightValue);
+            _battlesCount.LeftValue = GetBattlesValue(leftBattles);
+            _battlesCount.RightValue = GetBattlesValue(rightBattles);
             // A battle count wins only when both sides have a value; a side without a value is
             // never marked.
-            _battlesCount.IsLeftValueBetter = IsFirstOneGreater(leftValue, rightValue);
-            _battlesCount.IsRightValueBetter = IsFirstOneGreater(rightValue, leftValue);
+            _battlesCount.IsLeftValueBetter = IsFirstOneGreater(leftBattles, rightBattles);
+            _battlesCount.IsRightValueBetter = IsFirstOneGreater(rightBattles, leftBattles);
 
             _winsPercentage.LeftValue = GetPercentageValue(leftWinsPercentage);
             _winsPercentage.RightValue = GetPercentageValue(rightWinsPercentage);
