@@ -20,7 +20,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         private Uri _clanEmblemUri;
         private bool _isClanMember;
         private DateTime _clanMemberSince;
-        private string _positionInPosition;
+        private string _clanPosition;
         private bool _hasClanInfo;
 
         /// <summary>
@@ -63,16 +63,16 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             }
         }
 
-        public string PositionInPosition
+        public string ClanPosition
         {
             get
             {
-                return _positionInPosition;
+                return _clanPosition;
             }
             set
             {
-                _positionInPosition = value;
-                NotifyOfPropertyChange(() => PositionInPosition);
+                _clanPosition = value;
+                NotifyOfPropertyChange(() => ClanPosition);
             }
         }
 
@@ -248,7 +248,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                 return;
             }
             ClanMemberSince = model.MemberSince;
-            PositionInPosition = model.Position;
+            ClanPosition = model.Position;
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         {
             // MinValue marks that there is no membership date.
             ClanMemberSince = DateTime.MinValue;
-            PositionInPosition = null;
+            ClanPosition = null;
         }
     }
 }
