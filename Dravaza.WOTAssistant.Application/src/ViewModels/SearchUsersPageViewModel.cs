@@ -27,7 +27,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
         private bool _isClearOptionEnabled;
         private readonly IObservableCollection<UserSearchHistoryEntityViewModel> _searchFavouriteModels = new BindableCollection<UserSearchHistoryEntityViewModel>();
-        private bool _noMoreLoading = true;
+        private bool _hasDataForLoading = true;
         private IDisposable _scheduledTask;
 
 
@@ -36,15 +36,15 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         { }
 
         /// <summary>
-        /// The getter reads _noMoreLoading, which starts as true and means there are more pages to
+        /// The getter reads _hasDataForLoading, which starts as true and means there are more pages to
         /// fetch.
         /// </summary>
         public bool HasDataForLoading
         {
-            get { return _noMoreLoading; }
+            get { return _hasDataForLoading; }
             set
             {
-                _noMoreLoading = value;
+                _hasDataForLoading = value;
                 NotifyOfPropertyChange(() => HasDataForLoading);
             }
         }
