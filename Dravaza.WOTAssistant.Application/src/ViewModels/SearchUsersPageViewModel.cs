@@ -210,13 +210,13 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             }
         }
 
-        private static void Update(UserSearchHistoryEntityViewModel viewModel, bool flag)
+        private static void Update(UserSearchHistoryEntityViewModel viewModel, bool isFavourite)
         {
             if (viewModel == null)
             {
                 throw new ArgumentNullException("viewModel");
             }
-            viewModel.IsFavourite = flag;
+            viewModel.IsFavourite = isFavourite;
         }
 
         public void Handle(SearchUsersFailureMessage message)
