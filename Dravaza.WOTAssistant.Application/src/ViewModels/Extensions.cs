@@ -47,8 +47,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                 return string.Empty;
             // For example "a" becomes "a?/ts=" followed by 32 hex digits, since the hyphens of the
             // GUID are removed.
-            source =  string.Format("{0}{1}", source, "?/ts=" + Guid.NewGuid().ToString().Replace("-", string.Empty));
-            return source;
+            return string.Format("{0}{1}", source, "?/ts=" + Guid.NewGuid().ToString().Replace("-", string.Empty));
         }
     }
 }

@@ -74,10 +74,9 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         {
             get
             {
-                bool ret = string.IsNullOrEmpty(this._userCredentials.UserName) &&
+                return string.IsNullOrEmpty(this._userCredentials.UserName) &&
                        string.IsNullOrEmpty(this._userCredentials.Password) &&
                        this._userCredentials.Domain == DataServerClusterType.Ru;
-                return ret;
             }
         }
 

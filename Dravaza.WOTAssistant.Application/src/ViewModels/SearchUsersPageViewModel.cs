@@ -129,15 +129,14 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
         public override void AddToFavourites(UserSearchHistoryEntityViewModel viewModel)
         {
             base.AddToFavourites(viewModel);
-            var item = viewModel;
             // Update throws on null, so a null view model fails here before the null check below
             // is reached.
-            Update(item, true);
-            if (SearchSession.Mode != SearchSession.SearchSessionMode.History || item == null)
+            Update(viewModel, true);
+            if (SearchSession.Mode != SearchSession.SearchSessionMode.History || viewModel == null)
             {
                 return;
             }
-            _searchFavouriteModels.Remove(item);
+            _searchFavouriteModels.Remove(viewModel);
             if (_searchFavouriteModels.Count <= 0)
             {
                 IsClearOptionEnabled = false;
