@@ -195,9 +195,9 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 			if (_newsRepository == null || CurrentItem == null)
 				return;
 
-			// The cluster types are compared as ints. The repository entry is looked up again
-			// because only it is persisted; the view model only holds a copy of its data.
-			var storageItem = _newsRepository.FirstOrDefault( ne => ( (int)ne.ClusterType == (int)CurrentClusterType ) && ( ne.Guid == CurrentItem.Guid ) );
+			// The repository entry is looked up again because only it is persisted; the view model
+			// only holds a copy of its data.
+			var storageItem = _newsRepository.FirstOrDefault( ne => ( ne.ClusterType == CurrentClusterType ) && ( ne.Guid == CurrentItem.Guid ) );
 
 			if (storageItem != null)
 			{
@@ -306,7 +306,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
 			// Rebuilt on every activation, because the cluster can change between visits.
 			var news = from e in _newsRepository
-					   where (int)e.ClusterType == (int)CurrentClusterType
+					   where e.ClusterType == CurrentClusterType
 					   select new NewsItemViewModel( e );
 
 			// Index 0 is the newest article, so going "previous" moves toward newer items.
