@@ -48,7 +48,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
 
         /// <summary>
         /// Non-zero when the page was opened from a profile; that account then fills the left side
-        /// in SelectBoth mode.
+        /// in Profile mode.
         /// </summary>
         public long CompareUserIdFromProfile { get; set; }
 
@@ -144,7 +144,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
             _searchSession.Mode = SearchSession.SearchSessionMode.History;
 
             var type = ComparisionSelectionType;
-            // Only SelectBoth forwards the profile account id, because only that mode puts it on
+            // Only Profile forwards the profile account id, because only that mode puts it on
             // the left side.
             if (ComparisionSelectionType == ComparisionSelectionType.Profile)
             {

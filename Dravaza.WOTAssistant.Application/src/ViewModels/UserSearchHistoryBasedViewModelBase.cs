@@ -250,7 +250,7 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                                                          this._comparisionSession.SecondAccountId = vm.AccountId;
                                                          break;
                                                      case ComparisionSelectionType.Profile:
-                                                         // BothSelection pairs the profile the comparison
+                                                         // Profile pairs the profile the comparison
                                                          // started from with the newly picked player.
                                                          this._comparisionSession.FirstAccountId = this.CompareUserIdFromProfile;
                                                          this._comparisionSession.SecondAccountId = vm.AccountId;
