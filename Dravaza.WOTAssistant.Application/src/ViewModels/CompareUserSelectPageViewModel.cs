@@ -124,9 +124,9 @@ namespace Dravaza.WOTAssistant.Application.ViewModels
                 // Lists are materialised before being passed on, so each facade query runs once
                 // per activation.
                 var favouriteMembers = _searchHistoryFacade.GetFavouriteMembers().ToList();
-                var rememberMembersUsers = _searchHistoryFacade.GetRememberedMembers().ToList();
+                var rememberedMembers = _searchHistoryFacade.GetRememberedMembers().ToList();
                 AddToList(favouriteMembers, _favouriteUsers);
-                AddToList(rememberMembersUsers, _historyUsers);
+                AddToList(rememberedMembers, _historyUsers);
                 // The visibility flags depend on the list counts, so they are raised only after
                 // both lists are refilled.
                 NotifyOfPropertyChange(() => IsFavouritesHeaderVisible);
