@@ -139,10 +139,9 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity.Domain
 
         public static VehiclesAverageStatistics ToVehiclesAverageStatistics(this Vehicle[] vehicles, string type, string portalVersion)
         {
-            var vhs = vehicles;
             // A null vehicle array yields a group with an empty Items list rather than null, so
             // every class group always exists.
-            IEnumerable<Vehicle> vs = vehicles == null ? Enumerable.Empty<Vehicle>() : vhs;
+            IEnumerable<Vehicle> vs = vehicles == null ? Enumerable.Empty<Vehicle>() : vehicles;
 
             // A vehicle with a null Type throws here, because Equals is called on e.Type.
             var data = vs.Where(e => e.Type.Equals(type, StringComparison.OrdinalIgnoreCase)).Select(
