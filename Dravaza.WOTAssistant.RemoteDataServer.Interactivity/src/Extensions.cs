@@ -17,8 +17,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 			if (stream == null)
 				throw new ArgumentNullException("stream");
 			var serializer = new DataContractJsonSerializer(typeof (T));
-			var response = serializer.ReadObject(stream) as T;
-			return response;
+			return serializer.ReadObject(stream) as T;
 		}
 
 

@@ -472,9 +472,8 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                         }
                         else
                         {
-                            var r = new TResult();
-                            r.Status = StatusType.Cancelled;
-                            response = r;
+                            response = new TResult();
+                            response.Status = StatusType.Cancelled;
                         }
                         OnGenericCompleted(handler, request, response);
                         
@@ -530,9 +529,8 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                         }
                         else
                         {
-                            var r = new TResult();
-                            r.Status = StatusType.Cancelled;
-                            response = r;
+                            response = new TResult();
+                            response.Status = StatusType.Cancelled;
                         }
                         OnGenericCompleted(handler, request, response);
 
