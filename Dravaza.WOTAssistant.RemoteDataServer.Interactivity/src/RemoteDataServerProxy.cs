@@ -261,7 +261,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                         var periods = data.Result;
                         return new UserPublicInfoStatistics
                         {
-                            AccountId = Convert.ToInt64(request.AccountId),
+                            AccountId = request.AccountId,
                             DayStatisticsPublicInfo = periods[2].StatsData.ToUserPublicInfo(version, wotUriPath),
                             WeekStatisticsPublicInfo = periods[1].StatsData.ToUserPublicInfo(version, wotUriPath),
                             TwoWeeksStatisticsPublicInfo = periods[0].StatsData.ToUserPublicInfo(version, wotUriPath)
