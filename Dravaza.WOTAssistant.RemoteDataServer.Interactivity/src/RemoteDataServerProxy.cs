@@ -62,14 +62,14 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
             DoGetRequest(CreatePublicInfoUri, request,
                 success: (req, res) => onCompletedAction(req, res, null),
                 failure: onCompletedAction,
-                converter: wr =>
+                converter: stream =>
                                   {
                                       Func<UserPublicInfoResponse, IUserPublicInfo> successAction = data =>
                                                                                           {
                                                                                               var configuration = GetConfiguration(request.Cluster);
                                                                                               return data.Result.ToUserPublicInfo(configuration.PortalVersion, configuration.ApiConfiguration.WotRootUri.AbsoluteUri);
                                                                                           };
-                                      return Create(wr, successAction);
+                                      return Create(stream, successAction);
                                   });
         }
 
@@ -78,13 +78,13 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
             DoPostRequest(() => CreatePrivateAccountInfoUri(request), request, WritePrivateAccountInfoParameters,
                 success: (UserInfoRequest req, OperationResponse<PrivateAccountInfo> res) => LoadPrivateAccountInfoAsyncCompletedAction(req, res, null),
                 failure: LoadPrivateAccountInfoAsyncCompletedAction,
-                converter: wr =>
+                converter: stream =>
                 {
                     Func<PrivateAccountInfoResponse, PrivateAccountInfo> successAction = data =>
                     {
                         return data.Result.ToPrivateAccountInfo();
                     };
-                    return Create(wr, successAction);
+                    return Create(stream, successAction);
                 });
         }
 
@@ -193,7 +193,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                 writeParametersAction: WriteOpenSessionParameters,
                 success: (req, res) => OnGenericCompleted(OpenSessionCompleted, req, res), 
                 failure: (req, res, ex) => OnGenericError(OpenSessionCompleted, req, res, ex),
-                converter: wr => Create<OpenSessionResponse, string>(wr, data => data.Token));
+                converter: stream => Create<OpenSessionResponse, string>(stream, data => data.Token));
         }
 
         public void AuthenticateUserAsync(AuthenticateUserRequest request)
@@ -208,7 +208,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                 writeParametersAction: WriteAuthenticateUserParameters,
                 success: (req, res) => OnGenericCompleted(AuthenticateUserCompleted, req, res),
                 failure: (req, res, ex) => OnGenericError(AuthenticateUserCompleted, req, res, ex),
-                converter: wr => Create<AuthenticateUserResponse, SessionDetails>(wr, data => data.Info.ToAuthenticatedUserInfo()));
+                converter: stream => Create<AuthenticateUserResponse, SessionDetails>(stream, data => data.Info.ToAuthenticatedUserInfo()));
         }
 
 
@@ -227,7 +227,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
             DoGetRequest(CreateSearchUri, request,
                 success: (req, res) => onCompletedAction(req, res, null),
                 failure: onCompletedAction,
-                converter: wr => Create<UsersSearchResponse, PagedResult<Member>>(wr, data => data.Result.ToPagedResult()));
+                converter: stream => Create<UsersSearchResponse, PagedResult<Member>>(stream, data => data.Result.ToPagedResult()));
         }
 
         public void GetUserPeriodStatisticsAsync(UserStatisticsRequest request)
@@ -248,7 +248,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
             DoGetRequest(CreatePublicInfoStatisticsUri, request,
                 success: (req, res) => onCompletedAction(req, res, null),
                 failure: onCompletedAction,
-                converter: wr =>
+                converter: stream =>
                 {
                     Func<GetUserPeriodStatisticsResponse, IUserPublicInfoStatistics> successAction =
                     data =>
@@ -267,7 +267,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
                             TwoWeeksStatisticsPublicInfo = periods[0].StatsData.ToUserPublicInfo(version, wotUriPath)
                         };
                     };
-                    return Create(wr, successAction);
+                    return Create(stream, successAction);
                 });
         }
 
@@ -286,14 +286,14 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
             DoGetRequest(CreateNotificationMessagesUri, request,
                 success: (req, res) => onCompletedAction(req, res, null),
                 failure: onCompletedAction,
-                converter: wr =>
+                converter: stream =>
                 {
                     Func<ServerNotifyMessagesResponse, NotifyMessages> successAction =
                       data =>
                       {
                           return new NotifyMessages(data.Messages.Select(mes => mes.ToNotifyMessage()), data.LastId, request.Cluster);
                       };
-                    return Create(wr, successAction);
+                    return Create(stream, successAction);
                 });
         }
 
