@@ -119,7 +119,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
             DoGetRequest(req => 
                 {
                     var configuration = GetConfiguration(request.Cluster);
-                    var url = string.Format("{0}", configuration.ApiConfiguration.CreateNewsUri().AbsoluteUri);
+                    var url = configuration.ApiConfiguration.CreateNewsUri().AbsoluteUri;
                     return new Uri(url);
                 }, request,
                 success: (req, res) => onCompletedAction(req, res, null),
