@@ -37,24 +37,24 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 			// afterwards.
 			using (var reader = new StreamReader(_inputStream, Encoding.UTF8))
 			{
-				var wot = reader.ReadToEnd();
+				var page = reader.ReadToEnd();
 				var search = new Regex(SearchPattern, RegexOptions.Singleline);
-				var match = search.Match(wot);
+				var match = search.Match(page);
 				if (match.Success)
 				{
 					Console.WriteLine("\nCaptured text:\n");
 
 					var captured = match.ToString(); 
-					var replace = new Regex(FooterReplacePattern, RegexOptions.Singleline);
+					var footerRegex = new Regex(FooterReplacePattern, RegexOptions.Singleline);
 					// The match always ends with the footer tag, so removing it leaves only the
 					// content. Only this path rewrites relative src attributes against baseUrl and
 					// wraps the text in ContentHolder.
-					var replaced = replace.Match(captured);
+					var footerMatch = footerRegex.Match(captured);
 
-					if (replaced.Success)
+					if (footerMatch.Success)
 					{
-						var replacedString = replaced.ToString(); 
-						captured = Regex.Replace(captured.Replace(replacedString, string.Empty), "src=[\"'](?!http)", m => m.Value + _baseUrl);
+						var footer = footerMatch.ToString(); 
+						captured = Regex.Replace(captured.Replace(footer, string.Empty), "src=[\"'](?!http)", m => m.Value + _baseUrl);
 						captured = string.Format(ContentHolder, captured);
 					}
 					if (!string.IsNullOrEmpty(captured))
