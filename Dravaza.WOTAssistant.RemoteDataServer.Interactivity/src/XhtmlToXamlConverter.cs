@@ -30,7 +30,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 			val = PreProcessContent(val);
 
 			// Splitting the xhtml fragment into children
-			string[] items = R4.Replace(val, new MatchEvaluator(m =>
+			string[] items = XhtmlTagSplitterRegex.Replace(val, new MatchEvaluator(m =>
 																     {
 																     	var match = false;
 
@@ -90,9 +90,9 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 						string lineBreakPopertyBlock = ProcessTableAttributes(m.Groups[2].Success ? m.Groups[2].Value.Trim() : string.Empty);
 
 						string innerContent = m.Groups[3].Value;
-						innerContent = TableInnerContentCleanupRegex2.Replace(innerContent, string.Empty);
-						innerContent = TableInnerContentCleanupRegex0.Replace(innerContent, "<span>");
-						innerContent = TableInnerContentCleanupRegex1.Replace(innerContent, "</span>");
+						innerContent = TableBodyTagRegex.Replace(innerContent, string.Empty);
+						innerContent = TableBlockOpeningRegex.Replace(innerContent, "<span>");
+						innerContent = TableBlockClosingRegex.Replace(innerContent, "</span>");
 
 						var builder = new StringBuilder();
 
@@ -326,7 +326,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 			// XML Decoding
 			result = XhtmlUtility.Decode(result, false);
 
-			result = R1.Replace(result, "<br/>");
+			result = LineBreakTagRegex.Replace(result, "<br/>");
 
 			result = WeirdSpacesCleanupRegex.Replace(result, "><");
 
@@ -337,7 +337,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 				"<td");
 
 			// Solves the issue with wot-a image retriever
-			result = Wota01Regex.Replace(result,
+			result = CurrencySpanRegex.Replace(result,
 				m => String.Format("<bold{2}>{0}</bold><img src=\"http://static.example/static/3.0.9.2/common/css/block/form-elements/img/currency-{1}.png\" />",
 					m.Groups[5].Value, m.Groups[1].Value, m.Groups[2].Value.Equals("gold", StringComparison.OrdinalIgnoreCase) ? " style=\"color:#FFC364;\"" : string.Empty));
 
@@ -895,7 +895,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 				new KeyValuePair<Regex, string>(new Regex(@"\n",                RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace), String.Empty)
 			};
 
-		private static readonly Regex R1 = new Regex(@"\s*<\s*br\s*[/]?\s*>\s*", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex LineBreakTagRegex = new Regex(@"\s*<\s*br\s*[/]?\s*>\s*", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 		// ACTIVEX
 		private static readonly Regex ActiveXRegex = new Regex(@"<object[\s0-9A-Za-z\+_\-=\""\./:;!?&]*>(<param[\s0-9A-Za-z\+_\-=\""\./:;!?&]*>)*</object>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
@@ -904,7 +904,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 		private static readonly Regex HttpLinkRegex = new Regex("(http[s]?)+", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 		// XHTML TAG SPLITTER
-		private static readonly Regex R4 = new Regex(@"(<\s*/(\w+)\s*>\s*)|(\s*<\s*(\w+)\s*[\s0-9A-Za-z\+_\-=\""\./:;!?]*\s*>)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex XhtmlTagSplitterRegex = new Regex(@"(<\s*/(\w+)\s*>\s*)|(\s*<\s*(\w+)\s*[\s0-9A-Za-z\+_\-=\""\./:;!?]*\s*>)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 		// RESIDUAL CLEANUP 
 		private static readonly Regex RedundantLineBreaksRegex = new Regex(@"(^\s*(<LineBreak/>)\s*)|(\s*(<LineBreak/>)\s*$)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
@@ -940,14 +940,14 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 		private static readonly Regex TableEndingRegex = new Regex(@"</table>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 		private static readonly Regex ColSpanRegex = new Regex(@"colspan\s*=\s*([""]|['])?([\d]+)([""]|['])?", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 		private static readonly Regex TableCellTextAlignRegex = new Regex(@"text-align\s*:\s*(\w+)\s*;", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
-		private static readonly Regex TableInnerContentCleanupRegex0 = new Regex(@"\s*<((p)|(div))+[^>]*>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
-		private static readonly Regex TableInnerContentCleanupRegex1 = new Regex(@"</((p)|(div))+>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
-		private static readonly Regex TableInnerContentCleanupRegex2 = new Regex(@"<[/]?tbody([^>]*)?>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex TableBlockOpeningRegex = new Regex(@"\s*<((p)|(div))+[^>]*>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex TableBlockClosingRegex = new Regex(@"</((p)|(div))+>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex TableBodyTagRegex = new Regex(@"<[/]?tbody([^>]*)?>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 		private static readonly Regex TableRowStartEndRegex = new Regex(@"(<tr([^>]*)?>)|(</tr>)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 		// wota
 
-		private static readonly Regex Wota01Regex = new Regex(@"<span\s+class=""currency-((gold)|(credit)|(experience))"">([^<]*)</span>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+		private static readonly Regex CurrencySpanRegex = new Regex(@"<span\s+class=""currency-((gold)|(credit)|(experience))"">([^<]*)</span>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 		#endregion Replacement definitions
 
