@@ -83,11 +83,11 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 		{
 			IEnumerable<string> tables = PreprocessTables(val);
 
-			var tables2 = tables.Select(item =>
+			var convertedTables = tables.Select(item =>
 				TableRegex.Replace(item,
 					m =>
 					{
-						string lineBreakPopertyBlock = ProcessTableAttributes(m.Groups[2].Success ? m.Groups[2].Value.Trim() : string.Empty);
+						string tableAttributesBlock = ProcessTableAttributes(m.Groups[2].Success ? m.Groups[2].Value.Trim() : string.Empty);
 
 						string innerContent = m.Groups[3].Value;
 						innerContent = TableBodyTagRegex.Replace(innerContent, string.Empty);
@@ -97,16 +97,16 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 						var builder = new StringBuilder();
 
 						builder.Append("<LineBreak/><InlineUIContainer><Border HorizontalAlignment=\"Stretch\"");
-						if (!string.IsNullOrEmpty(lineBreakPopertyBlock))
+						if (!string.IsNullOrEmpty(tableAttributesBlock))
 						{
-							builder.AppendFormat(" {0}", lineBreakPopertyBlock);
+							builder.AppendFormat(" {0}", tableAttributesBlock);
 						}
 
 						builder.Append("><Grid HorizontalAlignment=\"Stretch\"><Grid.RowDefinitions>");
 
 						var rowCountRegex = new Regex(@"<tr([^>]*)?>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
-						var rowCountMatch = rowCountRegex.Matches(innerContent);
-						int rowCount = rowCountMatch.Count;
+						var rowMatches = rowCountRegex.Matches(innerContent);
+						int rowCount = rowMatches.Count;
 						int currentRowIndex = 0;
 
 						for (int rowIndex = 0; rowIndex < rowCount; rowIndex++)
@@ -126,8 +126,8 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 							while (true)
 							{
 								int currentRowColumnCount = 0;
-								var rowMatch = rowCountMatch[currentRowIndex];
-								var nextMatch = ((currentRowIndex + 1) < rowCount) ? rowCountMatch[currentRowIndex + 1] : null;
+								var rowMatch = rowMatches[currentRowIndex];
+								var nextMatch = ((currentRowIndex + 1) < rowCount) ? rowMatches[currentRowIndex + 1] : null;
 
 								var currentRowContent = nextMatch != null ? innerContent.Substring(rowMatch.Index, nextMatch.Index - rowMatch.Index) : innerContent.Substring(rowMatch.Index);
 								currentRowContent = TableRowStartEndRegex.Replace(currentRowContent, string.Empty);
@@ -135,15 +135,15 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 								var tdRegex = new Regex(@"<td([^>]*)?>", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
 
 								int tempRowIndex = currentRowIndex;
-								currentRowContent = tdRegex.Replace(currentRowContent, tdrm =>
+								currentRowContent = tdRegex.Replace(currentRowContent, cellMatch =>
 																							{
 																								int colspan = 0;
 																								string textAlign = "Left";
 
-																								if (tdrm.Groups[1].Success)
+																								if (cellMatch.Groups[1].Success)
 																								{
-																									var pp = tdrm.Groups[1].Value;
-																									Match attrMatch = ColSpanRegex.Match(pp);
+																									var cellAttributes = cellMatch.Groups[1].Value;
+																									Match attrMatch = ColSpanRegex.Match(cellAttributes);
 																									if (attrMatch.Success && attrMatch.Groups[2].Success)
 																									{
 																										try
@@ -156,16 +156,16 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 																										}
 																									}
 
-																									attrMatch = TableCellTextAlignRegex.Match(pp);
+																									attrMatch = TableCellTextAlignRegex.Match(cellAttributes);
 																									if (attrMatch.Success)
 																									{
-																										string ta = attrMatch.Groups[1].Value;
+																										string alignment = attrMatch.Groups[1].Value;
 
-																										if (ta.Equals("center", StringComparison.OrdinalIgnoreCase))
+																										if (alignment.Equals("center", StringComparison.OrdinalIgnoreCase))
 																										{
 																											textAlign = "Center";
 																										}
-																										else if (ta.Equals("right", StringComparison.OrdinalIgnoreCase))
+																										else if (alignment.Equals("right", StringComparison.OrdinalIgnoreCase))
 																										{
 																											textAlign = "Right";
 																										}
@@ -210,7 +210,7 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 						return builder.ToString();
 					}));
 
-			return string.Join(string.Empty, tables2);
+			return string.Join(string.Empty, convertedTables);
 		}
 
 		private static string ProcessTableAttributes(string attrs)
@@ -416,11 +416,11 @@ namespace Dravaza.WOTAssistant.RemoteDataServer.Interactivity
 
 		private static string ProcessSourceVideoLink(string link)
 		{
-			var regex0 = new Regex(@"(youtube[\.]com/v/)([^?]*)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
-			Match match0 = regex0.Match(link);
-			if (match0.Success && match0.Groups[2].Success)
+			var embedLinkRegex = new Regex(@"(youtube[\.]com/v/)([^?]*)", RegexOptions.Multiline | RegexOptions.IgnoreCase | RegexOptions.IgnorePatternWhitespace);
+			Match embedLinkMatch = embedLinkRegex.Match(link);
+			if (embedLinkMatch.Success && embedLinkMatch.Groups[2].Success)
 			{
-				string id = match0.Groups[2].Value;
+				string id = embedLinkMatch.Groups[2].Value;
 				return string.Format("http://www.youtube.com/watch?v={0}", id);
 			}
 
